@@ -51,6 +51,10 @@ namespace WPFFormDesigner.Converters
             {
                 return new WPFFormDesigner.WPFPropertyGridProxies.GroupBoxProxy(value as System.Windows.Controls.GroupBox);
             }
+            else if (value is System.Windows.Controls.Button)
+            {
+                return new WPFFormDesigner.WPFPropertyGridProxies.ButtonProxy(value as System.Windows.Controls.Button);
+            }
             // Types without a proxy are passed to the grid unchanged.
             return value;
         }

@@ -51,7 +51,7 @@ namespace WPFFormDesigner.WPFControlUtils
                 DataObject data = new DataObject("SourceControl", e.Source);
 
                 // DoDragDrop blocks until the drop completes or is cancelled.
-                DragDropEffects de = DragDrop.DoDragDrop(dragScope, data, DragDropEffects.Move);
+                DragDropEffects de = System.Windows.DragDrop.DoDragDrop(dragScope, data, DragDropEffects.Move);
                 e.Handled = true;
             }
         }

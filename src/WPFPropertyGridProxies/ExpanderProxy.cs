@@ -219,9 +219,9 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             CaptureComponent(this.component);
 
             //Check for an existing Expander Binding
-            Binding b = BindingOperations.GetBinding(Component, UIElement.VisibilityProperty);
-            // Any existing Visibility binding, not only one built by this proxy, sets the flag.
-            // The setter then rebuilds it as the list view multi-binding.
+            BindingBase b = BindingOperations.GetBindingBase(Component, UIElement.VisibilityProperty);
+            // Any existing Visibility binding, the list view multi-binding that this proxy builds
+            // included, sets the flag. The setter then rebuilds it as the list view multi-binding.
             AddListViewVisibilityConverter = !(b == null);
         }
 

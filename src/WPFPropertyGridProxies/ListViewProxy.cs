@@ -12,10 +12,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Data;
-    using System.Windows.Data.NotifyDataErrorInfoSupport;
     using System.Windows.Media;
-    using FluidKit.Controls;
-    using FluidKit.DesignTime;
     using SimpleMvvmToolkit;
     using System.Windows.Input;
     using WPFFormDesigner.WPFControlUtils;

@@ -16,6 +16,14 @@ namespace WPFFormDesigner.Resources.DataTemplates
     public partial class PropertiesViewDataTemplates
     {
         /// <summary>
+        /// Loads the templates, with their Click handlers connected to this instance.
+        /// </summary>
+        public PropertiesViewDataTemplates()
+        {
+            this.InitializeComponent();
+        }
+
+        /// <summary>
         /// Builds a binding from the path, mode, trigger and element name fields next to the
         /// clicked button and applies it to the dependency property named by the selected row.
         /// Nothing happens unless the button sits directly in a Grid inside a PropertyGrid whose

@@ -112,7 +112,7 @@ namespace FluidKit.Helpers.DragDrop
                     break;
                 }
 
-                current = VisualTreeHelper.GetParent(current);
+                current = current is Visual ? VisualTreeHelper.GetParent(current) : LogicalTreeHelper.GetParent(current);
             }
         }
 

@@ -1,6 +1,4 @@
-using System.ComponentModel;
 using System.IO;
-using SimpleMvvmToolkit;
 using WPFFormDesigner.ViewModels;
 using Xunit;
 
@@ -23,7 +21,9 @@ namespace WPFFormDesigner.Tests
         {
             MainWindowViewModel vm = StartApp();
             int notices = 0;
+            string changed = null;
             vm.SelectedObjectChangedNotice += (sender, e) => notices++;
+            vm.PropertyChanged += (sender, e) => changed = e.PropertyName;
             object selected = new object();
 
             vm.FormDesignerSurfaceVM.PropertiesCommand.Execute(selected);
@@ -31,6 +31,7 @@ namespace WPFFormDesigner.Tests
 
             Assert.Same(selected, vm.SelectedObject);
             Assert.Equal(1, notices);
+            Assert.Equal("SelectedObject", changed);
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace SimpleMvvmToolkit
         /// Raises PropertyChanged with the name of the member that the lambda's body reads, whether
         /// it is read from the parameter (m => m.Name) or from this (m => Name).
         /// </summary>
-        protected virtual void NotifyPropertyChanged<TResult>(Expression<Func<TModel, TResult>> property)
+        protected void NotifyPropertyChanged<TResult>(Expression<Func<TModel, TResult>> property)
         {
             Expression body = property.Body;
             if (body is UnaryExpression unary)

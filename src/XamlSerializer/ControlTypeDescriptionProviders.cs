@@ -5,13 +5,13 @@ using System.Windows.Controls.Primitives;
 namespace WPFFormDesigner.XamlSerializer
 {
     /// <summary>
-    /// Keeps ItemsControl.Items out of the XAML while ItemsSource is set, since a loaded control
-    /// cannot take both.
+    /// Lets a bound ItemsControl.ItemsSource into the XAML, and keeps ItemsControl.Items out while
+    /// ItemsSource is set, since a loaded control cannot take both.
     /// </summary>
     public class ItemsControlTypeDescriptionProvider : PropertyFilterTypeDescriptionProvider
     {
         public ItemsControlTypeDescriptionProvider()
-            : base(typeof(ItemsControl), "Items")
+            : base(typeof(ItemsControl), ItemsControl.ItemsSourceProperty)
         {
         }
 
@@ -20,19 +20,24 @@ namespace WPFFormDesigner.XamlSerializer
             TypeDescriptor.AddProvider(new ItemsControlTypeDescriptionProvider(), typeof(ItemsControl));
         }
 
-        protected override bool KeepsOut(object instance)
+        protected override PropertyDescriptor Filter(object instance, PropertyDescriptor property)
         {
-            return ((ItemsControl)instance).ItemsSource != null;
+            if (property.Name == "Items" && ((ItemsControl)instance).ItemsSource != null)
+            {
+                return new SerializationVisibilityPropertyDescriptor(property, DesignerSerializationVisibility.Hidden);
+            }
+
+            return base.Filter(instance, property);
         }
     }
 
     /// <summary>
-    /// Keeps Selector.SelectedValue out of the XAML unless it holds a binding.
+    /// Lets Selector.SelectedValue into the XAML while it holds a binding.
     /// </summary>
     public class SelectedValueTypeDescriptionProvider : PropertyFilterTypeDescriptionProvider
     {
         public SelectedValueTypeDescriptionProvider()
-            : base(typeof(Selector), "SelectedValue")
+            : base(typeof(Selector), Selector.SelectedValueProperty)
         {
         }
 
@@ -40,20 +45,15 @@ namespace WPFFormDesigner.XamlSerializer
         {
             TypeDescriptor.AddProvider(new SelectedValueTypeDescriptionProvider(), typeof(Selector));
         }
-
-        protected override bool KeepsOut(object instance)
-        {
-            return HasNoBinding(instance, Selector.SelectedValueProperty);
-        }
     }
 
     /// <summary>
-    /// Keeps Selector.SelectedItem out of the XAML unless it holds a binding.
+    /// Lets Selector.SelectedItem into the XAML while it holds a binding.
     /// </summary>
     public class SelectedItemTypeDescriptionProvider : PropertyFilterTypeDescriptionProvider
     {
         public SelectedItemTypeDescriptionProvider()
-            : base(typeof(Selector), "SelectedItem")
+            : base(typeof(Selector), Selector.SelectedItemProperty)
         {
         }
 
@@ -61,20 +61,15 @@ namespace WPFFormDesigner.XamlSerializer
         {
             TypeDescriptor.AddProvider(new SelectedItemTypeDescriptionProvider(), typeof(Selector));
         }
-
-        protected override bool KeepsOut(object instance)
-        {
-            return HasNoBinding(instance, Selector.SelectedItemProperty);
-        }
     }
 
     /// <summary>
-    /// Keeps Selector.SelectedIndex out of the XAML unless it holds a binding.
+    /// Lets Selector.SelectedIndex into the XAML while it holds a binding.
     /// </summary>
     public class SelectedIndexTypeDescriptionProvider : PropertyFilterTypeDescriptionProvider
     {
         public SelectedIndexTypeDescriptionProvider()
-            : base(typeof(Selector), "SelectedIndex")
+            : base(typeof(Selector), Selector.SelectedIndexProperty)
         {
         }
 
@@ -82,31 +77,21 @@ namespace WPFFormDesigner.XamlSerializer
         {
             TypeDescriptor.AddProvider(new SelectedIndexTypeDescriptionProvider(), typeof(Selector));
         }
-
-        protected override bool KeepsOut(object instance)
-        {
-            return HasNoBinding(instance, Selector.SelectedIndexProperty);
-        }
     }
 
     /// <summary>
-    /// Keeps ListBox.ItemTemplateSelector out of the XAML always.
+    /// Lets ListBox.ItemTemplateSelector into the XAML while it holds a binding.
     /// </summary>
     public class ListBoxItemTemplateSelectorTypeDescriptionProvider : PropertyFilterTypeDescriptionProvider
     {
         public ListBoxItemTemplateSelectorTypeDescriptionProvider()
-            : base(typeof(ListBox), "ItemTemplateSelector")
+            : base(typeof(ListBox), ItemsControl.ItemTemplateSelectorProperty)
         {
         }
 
         public static void Register()
         {
             TypeDescriptor.AddProvider(new ListBoxItemTemplateSelectorTypeDescriptionProvider(), typeof(ListBox));
-        }
-
-        protected override bool KeepsOut(object instance)
-        {
-            return true;
         }
     }
 }

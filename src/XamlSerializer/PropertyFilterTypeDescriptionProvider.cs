@@ -7,17 +7,18 @@ using System.Windows.Data;
 namespace WPFFormDesigner.XamlSerializer
 {
     /// <summary>
-    /// Keeps one property of a control type out of XamlWriter's output while the control is in a
-    /// given state: that property's descriptor then answers false to ShouldSerializeValue.
+    /// Lets one dependency property of a control type into XamlWriter's output while it holds a
+    /// binding, although WPF hides that property from serialization: its descriptor then has
+    /// DesignerSerializationVisibility Visible. Without a binding the property stays as WPF has it.
     /// </summary>
     public abstract class PropertyFilterTypeDescriptionProvider : TypeDescriptionProvider
     {
-        private readonly string _PropertyName;
+        private readonly DependencyProperty _Property;
 
-        protected PropertyFilterTypeDescriptionProvider(Type type, string propertyName)
+        protected PropertyFilterTypeDescriptionProvider(Type type, DependencyProperty property)
             : base(TypeDescriptor.GetProvider(type))
         {
-            this._PropertyName = propertyName;
+            this._Property = property;
         }
 
         public override ICustomTypeDescriptor GetTypeDescriptor(Type objectType, object instance)
@@ -32,22 +33,23 @@ namespace WPFFormDesigner.XamlSerializer
         }
 
         /// <summary>
-        /// True while the property of this instance must stay out of the output.
+        /// Gives the descriptor that XamlWriter sees for one property of the instance: a visible
+        /// one for the provider's property while it holds a binding, else the property's own.
         /// </summary>
-        protected abstract bool KeepsOut(object instance);
-
-        /// <summary>
-        /// True when the property of the instance holds no binding.
-        /// </summary>
-        protected static bool HasNoBinding(object instance, DependencyProperty property)
+        protected virtual PropertyDescriptor Filter(object instance, PropertyDescriptor property)
         {
-            return BindingOperations.GetBindingExpressionBase((DependencyObject)instance, property) == null;
+            if (property.Name != this._Property.Name
+                || BindingOperations.GetBindingExpressionBase((DependencyObject)instance, this._Property) == null)
+            {
+                return property;
+            }
+
+            return new SerializationVisibilityPropertyDescriptor(property, DesignerSerializationVisibility.Visible);
         }
 
         #region Nested Types
         /// <summary>
-        /// The type's own descriptor, with the filtered property swapped for one that is never
-        /// serialized while the provider keeps it out.
+        /// The type's own descriptor, with each property passed through the provider's Filter.
         /// </summary>
         private class FilteredTypeDescriptor : CustomTypeDescriptor
         {
@@ -73,27 +75,23 @@ namespace WPFFormDesigner.XamlSerializer
 
             private PropertyDescriptorCollection Filter(PropertyDescriptorCollection properties)
             {
-                if (!this._Provider.KeepsOut(this._Instance))
-                {
-                    return properties;
-                }
-
                 return new PropertyDescriptorCollection(properties
                     .Cast<PropertyDescriptor>()
-                    .Select(x => x.Name == this._Provider._PropertyName ? new KeptOutPropertyDescriptor(x) : x)
+                    .Select(x => this._Provider.Filter(this._Instance, x))
                     .ToArray());
             }
         }
 
         /// <summary>
-        /// Reads and writes through the property's own descriptor, but is never serialized.
+        /// The property's own descriptor with another serialization visibility; reads, writes and
+        /// ShouldSerializeValue go to the property's own descriptor.
         /// </summary>
-        private class KeptOutPropertyDescriptor : PropertyDescriptor
+        protected class SerializationVisibilityPropertyDescriptor : PropertyDescriptor
         {
             private readonly PropertyDescriptor _Inner;
 
-            public KeptOutPropertyDescriptor(PropertyDescriptor inner)
-                : base(inner)
+            public SerializationVisibilityPropertyDescriptor(PropertyDescriptor inner, DesignerSerializationVisibility visibility)
+                : base(inner, new Attribute[] { new DesignerSerializationVisibilityAttribute(visibility) })
             {
                 this._Inner = inner;
             }
@@ -135,7 +133,7 @@ namespace WPFFormDesigner.XamlSerializer
 
             public override bool ShouldSerializeValue(object component)
             {
-                return false;
+                return this._Inner.ShouldSerializeValue(component);
             }
         }
         #endregion

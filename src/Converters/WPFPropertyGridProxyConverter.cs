@@ -55,6 +55,11 @@ namespace WPFFormDesigner.Converters
             {
                 return new WPFFormDesigner.WPFPropertyGridProxies.ButtonProxy(value as System.Windows.Controls.Button);
             }
+            else if (value is WPFFormDesigner.WPFControlUtils.ObservableCollectionListView)
+            {
+                // The list control is edited through the ListView it holds.
+                return new WPFFormDesigner.WPFPropertyGridProxies.ListViewProxy(WPFFormDesigner.WPFControlUtils.UIHelper.FindFirstChild<System.Windows.Controls.ListView>(value as WPFFormDesigner.WPFControlUtils.ObservableCollectionListView));
+            }
             // Types without a proxy are passed to the grid unchanged.
             return value;
         }

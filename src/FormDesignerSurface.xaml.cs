@@ -93,7 +93,8 @@ namespace WPFFormDesigner
 
         /// <summary>
         /// Rebuilds an empty grid that keeps only the column widths and background of the template
-        /// grid, so a new form starts with six star columns and no rows.
+        /// grid, so a new form starts with six star columns, the Auto column of the row icons, and
+        /// no rows.
         /// </summary>
         private void InitializeNewGrid()
         {

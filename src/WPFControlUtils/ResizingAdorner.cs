@@ -5,6 +5,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
+using WPFFormDesigner.ViewModels;
 
 namespace WPFFormDesigner.WPFControlUtils
 {
@@ -67,8 +68,10 @@ namespace WPFFormDesigner.WPFControlUtils
 
         #region Private Methods
         /// <summary>
-        /// A thumb whose drag grows the control by the drag towards its corner: horizontal and
-        /// vertical are -1 for the left or top edge and 1 for the right or bottom edge.
+        /// A thumb whose drag grows the control by the pointer's travel towards its corner since
+        /// the drag started: horizontal and vertical are -1 for the left or top edge and 1 for the
+        /// right or bottom edge. Only the dimension that the drag changes is set, and the form is
+        /// marked dirty.
         /// </summary>
         private Thumb BuildThumb(Cursor cursor, int horizontal, int vertical)
         {
@@ -80,6 +83,14 @@ namespace WPFFormDesigner.WPFControlUtils
                 Background = Brushes.SteelBlue
             };
 
+            Point startPoint = new Point();
+            Size startSize = new Size();
+            thumb.DragStarted += (sender, e) =>
+            {
+                startPoint = Mouse.GetPosition(VisualTreeHelper.GetParent(this.AdornedElement) as IInputElement);
+                startSize = this.AdornedElement.RenderSize;
+            };
+
             thumb.DragDelta += (sender, e) =>
             {
                 FrameworkElement element = this.AdornedElement as FrameworkElement;
@@ -88,8 +99,18 @@ namespace WPFFormDesigner.WPFControlUtils
                     return;
                 }
 
-                element.Width = Math.Max(MinimumSize, element.ActualWidth + horizontal * e.HorizontalChange);
-                element.Height = Math.Max(MinimumSize, element.ActualHeight + vertical * e.VerticalChange);
+                Vector travel = Mouse.GetPosition(VisualTreeHelper.GetParent(element) as IInputElement) - startPoint;
+                if (travel.X != 0)
+                {
+                    element.Width = Math.Max(MinimumSize, startSize.Width + horizontal * travel.X);
+                }
+
+                if (travel.Y != 0)
+                {
+                    element.Height = Math.Max(MinimumSize, startSize.Height + vertical * travel.Y);
+                }
+
+                MainWindowViewModel.Instance.FormDesignerSurfaceVM.IsDirty = true;
             };
 
             this._Visuals.Add(thumb);

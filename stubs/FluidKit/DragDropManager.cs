@@ -95,7 +95,8 @@ namespace FluidKit.Helpers.DragDrop
         #region Drag Source Events
         /// <summary>
         /// Remembers the element under the press: the event's source, or its nearest ancestor
-        /// below the drag source that the advisor takes.
+        /// below the drag source that the advisor takes. A press on such an element is handled,
+        /// so the control under it does not act on it.
         /// </summary>
         private static void DragSource_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -109,6 +110,7 @@ namespace FluidKit.Helpers.DragDrop
                 {
                     _DraggedElt = elt;
                     _DragStartPoint = e.GetPosition(advisor.GetTopContainer());
+                    e.Handled = true;
                     break;
                 }
 

@@ -25,7 +25,20 @@ namespace WPFFormDesigner.ViewModels
         public virtual System.Windows.Input.ICommand SaveAsCommand { get; set; }
         public virtual System.Windows.Input.ICommand CloseCommand { get; set; }
         public ICommand PropertiesCommand { get; set; }
-        public virtual bool IsDirty { get; set; }
+        private bool _isDirty;
+        public virtual bool IsDirty
+        {
+            get { return _isDirty; }
+            set
+            {
+                if (_isDirty != value)
+                {
+                    _isDirty = value;
+                    // FileName shows "*" while dirty, so it is raised with each change.
+                    NotifyPropertyChanged(x => x.FileName);
+                }
+            }
+        }
 
         private string _filePath;
         public string FilePath

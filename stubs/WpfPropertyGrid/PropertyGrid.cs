@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Controls.WpfPropertyGrid.Design;
 using System.Windows.Data;
+using System.Windows.Input;
 
 namespace System.Windows.Controls.WpfPropertyGrid
 {
@@ -110,6 +111,14 @@ namespace System.Windows.Controls.WpfPropertyGrid
                 TextBox value = new TextBox { DataContext = item.PropertyValue, Margin = new Thickness(2) };
                 value.SetBinding(TextBox.TextProperty, new Binding("StringValue") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
                 value.SetBinding(TextBox.IsReadOnlyProperty, new Binding("IsReadOnly") { Mode = BindingMode.OneTime });
+                value.KeyDown += (sender, e) =>
+                {
+                    // Enter writes the value too, not only the loss of focus.
+                    if (e.Key == Key.Enter)
+                    {
+                        value.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+                    }
+                };
                 Grid.SetRow(value, row);
                 Grid.SetColumn(value, 1);
                 this._Rows.Children.Add(value);

@@ -61,12 +61,15 @@ namespace WPFFormDesigner.Tests
                 surface.FilePath = path;
                 Assert.Equal(Path.GetFileName(path) + "*", surface.FileName);
                 surface.SaveFormNotice += (sender, e) => e.Completed("<Grid />");
+                string changed = null;
+                surface.PropertyChanged += (sender, e) => changed = e.PropertyName;
 
                 surface.SaveCommand.Execute(null);
 
                 Assert.Equal("<Grid />", File.ReadAllText(path));
                 Assert.False(surface.IsDirty);
                 Assert.Equal(Path.GetFileName(path), surface.FileName);
+                Assert.Equal("FileName", changed);
             }
             finally
             {

@@ -49,11 +49,19 @@ namespace WPFFormDesigner
         }
 
         /// <summary>
-        /// Handlers are removed before being added so a repeated DataContext change never
-        /// subscribes twice.
+        /// Handlers are removed from the previous view model, and removed before being added, so a
+        /// repeated DataContext change never subscribes twice.
         /// </summary>
         private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            FormDesignerSurfaceViewModel oldViewModel = e.OldValue as FormDesignerSurfaceViewModel;
+            if (oldViewModel != null)
+            {
+                oldViewModel.SaveFormNotice -= OnSaveFormNotice;
+                oldViewModel.MergeCellsNotice -= MergeCells;
+                oldViewModel.RemoveControlNotice -= RemoveControl;
+            }
+
             SubscribeToVMEvents();
 
             if (ViewModel != null)
@@ -259,15 +267,16 @@ namespace WPFFormDesigner
 
         private void btn_Serialize_OnClick(object sender, RoutedEventArgs e)
         {
-            // A failed serialization is swallowed, leaving xaml null, so no output window opens.
+            // A failed serialization leaves xaml null, so no output window opens; its message is
+            // shown instead.
             string xaml = null;
             try
             {
                 xaml = _XamlSerializer.SerializeControlToXaml(myGrid);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
             if (!string.IsNullOrEmpty(xaml))
             {
@@ -359,9 +368,9 @@ namespace WPFFormDesigner
                 selected = false;
                 if (selectedElement != null)
                 {
-                    // Assumes the selected element still carries an adorner; an empty array here
-                    // throws.
-                    aLayer.Remove(aLayer.GetAdorners(selectedElement)[0]);
+                    Adorner[] elements = aLayer.GetAdorners(selectedElement);
+                    if (elements != null && elements.Length > 0)
+                        aLayer.Remove(elements[0]);
                     selectedElement = null;
                 }
             }
@@ -409,7 +418,7 @@ namespace WPFFormDesigner
                     }
                 }
             }
-            else if (e.Source != myGrid)
+            else if (e.Source != myGrid && e.Source is UIElement)
             {
                 _isDown = true;
                 _startPoint = e.GetPosition(myGrid);

@@ -27,7 +27,7 @@ namespace WPFFormDesigner.Converters
             // values[0] is expected to be the path text box. Its parent grid is the binding
             // editor, and the named controls filled in below live in that grid.
             System.Windows.Controls.TextBox pathTextBox = values[0] as System.Windows.Controls.TextBox;
-            Grid bindingEditor = pathTextBox.Parent as Grid;
+            Grid bindingEditor = pathTextBox?.Parent as Grid;
             if (bindingEditor == null)
             {
                 return null;

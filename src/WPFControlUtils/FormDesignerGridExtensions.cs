@@ -225,8 +225,8 @@ namespace WPFFormDesigner.WPFControlUtils
             // Wire Events
             btn_Add.MouseUp += (sender, args) =>
             {
-                // Add New Row Recursively
-                AddNewGoldFormGridRow(grid, _original_row);
+                // Add New Row Recursively, below the panel's current row
+                AddNewGoldFormGridRow(grid, Grid.GetRow(stack));
             };
 
             // The handler reads the panel's current row when clicked, so it still removes the

@@ -47,8 +47,8 @@ namespace WPFFormDesigner.WPFControlUtils
 
             if (dragScope != null)
             {
-                // The drop target reads the dragged element under the "SourceControl" format.
-                DataObject data = new DataObject("SourceControl", e.Source);
+                // The held control is carried under the "SourceControl" format, wherever the press was.
+                DataObject data = new DataObject("SourceControl", this.Content);
 
                 // DoDragDrop blocks until the drop completes or is cancelled.
                 DragDropEffects de = System.Windows.DragDrop.DoDragDrop(dragScope, data, DragDropEffects.Move);

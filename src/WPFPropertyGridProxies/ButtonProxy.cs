@@ -23,7 +23,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         [XmlIgnore]
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Button Component { get => component; set => component = value; }
+        public Button Component { get => component; set { ReleaseComponent(component); component = value; CaptureComponent(component); } }
 
         /// <summary>
         /// An auto-sized button has a Width of NaN, and the grid shows NaN. Setting NaN returns the
@@ -63,7 +63,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         {
             get
             {
-                return component.GetValue(Button.ContentProperty).ToString();
+                return component.GetValue(Button.ContentProperty)?.ToString();
             }
             set
             {

@@ -194,7 +194,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         public System.Windows.Controls.CheckBox Component
         {
             get { return component; }
-            set { component = value; }
+            set { ReleaseComponent(component); component = value; CaptureComponent(component); }
         }
 
         /// <summary>

@@ -205,7 +205,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         public ComboBox Component
         {
             get { return component; }
-            set { component = value; }
+            set { ReleaseComponent(component); component = value; CaptureComponent(component); }
         }
 
         #region Width
@@ -329,9 +329,9 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         /// <value>The selected value.</value>
         [Category("Data")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public IEnumerable SelectedValue
+        public object SelectedValue
         {
-            get { return component.GetValue(ComboBox.SelectedValueProperty) as IEnumerable; }
+            get { return component.GetValue(ComboBox.SelectedValueProperty); }
             set { component.SetValue(ComboBox.SelectedValueProperty, value); }
         }
         #endregion

@@ -29,7 +29,9 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             }
             set
             {
+                ReleaseComponent(component);
                 component = value;
+                CaptureComponent(component);
             }
         }
 
@@ -286,7 +288,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         }
 
         /// <summary>
-        /// Exposed as nullable to match SelectedDate; a non-DateTime value reads as null.
+        /// Exposed as nullable to match SelectedDate; a non-DateTime value reads as null, and a
+        /// cleared entry sets today's date.
         /// </summary>
         public DateTime? DisplayDate
         {
@@ -302,7 +305,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             }
             set
             {
-                component.SetValue(DatePicker.DisplayDateProperty, value);
+                component.SetValue(DatePicker.DisplayDateProperty, value ?? DateTime.Today);
             }
         }
 

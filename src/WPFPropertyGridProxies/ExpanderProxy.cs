@@ -40,7 +40,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         public Expander Component
         {
             get { return component; }
-            set { component = value; }
+            set { ReleaseComponent(component); component = value; CaptureComponent(component); }
         }
 
         #endregion

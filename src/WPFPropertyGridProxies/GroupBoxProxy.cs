@@ -48,7 +48,9 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             }
             set
             {
+                this.ReleaseComponent(this.component);
                 this.component = value;
+                this.CaptureComponent(this.component);
             }
         }
 

@@ -160,7 +160,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         public System.Windows.Controls.Label Component
         {
             get { return component; }
-            set { component = value; }
+            set { ReleaseComponent(component); component = value; CaptureComponent(component); }
         }
 
         /// <summary>

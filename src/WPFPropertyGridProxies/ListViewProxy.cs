@@ -66,7 +66,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
 
             // Component must be set before CaptureComponent, because the property getters and
             // handlers read the component field.
-            Component = component;
+            this.component = component;
             CaptureComponent(this.Component);
 
             InitCommands();
@@ -444,7 +444,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             get
             { return component; }
             set
-            { component = value; }
+            { ReleaseComponent(component); component = value; CaptureComponent(component); }
         }
 
 

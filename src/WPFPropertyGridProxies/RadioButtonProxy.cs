@@ -31,7 +31,9 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             }
             set
             {
+                ReleaseComponent(component);
                 component = value;
+                CaptureComponent(component);
             }
         }
 
@@ -42,7 +44,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         {
             get
             {
-                return component.GetValue(RadioButton.ContentProperty).ToString();
+                return component.GetValue(RadioButton.ContentProperty)?.ToString();
             }
             set
             {

@@ -54,7 +54,9 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             }
             set
             {
+                ReleaseComponent(component);
                 component = value;
+                CaptureComponent(component);
             }
         }
 

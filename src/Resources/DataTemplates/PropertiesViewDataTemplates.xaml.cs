@@ -100,9 +100,9 @@ namespace WPFFormDesigner.Resources.DataTemplates
                 //Paath value
                 string PathValue = txt.Text;
                 //Mode value
-                string ModeValue = cmbMode.SelectedValue as string;
+                string ModeValue = cmbMode.SelectedValue as string ?? BindingMode.Default.ToString();
                 //UpdateSource value
-                string UpdateSourceTriggerValue = cmbUpdate.SelectedValue as string;
+                string UpdateSourceTriggerValue = cmbUpdate.SelectedValue as string ?? UpdateSourceTrigger.Default.ToString();
 
                 // A combo box only gets an explicit target when the path contains "AddressPart".
                 // Otherwise the null target makes SetComboBoxBindings bind both ItemsSource and
@@ -128,21 +128,21 @@ namespace WPFFormDesigner.Resources.DataTemplates
                 }
                 else
                 {
-                    // A blank path applies no binding but still flags the control as bound, so
-                    // clicking with an empty path ends up clearing the property's binding.
+                    // A blank path applies no binding, so clicking with it clears the property's
+                    // binding and the flag.
                     if (PathValue.Trim().Length > 0)
                     {
                         Binding bind = new Binding(PathValue);
                         if (elementName.Length > 0)
                             bind.ElementName = elementName;
-                        // Enum.Parse throws if the combo box has no selection, because the value
-                        // is null, or if its text is not a member name of the enum.
+                        // A combo box with no selection gives Default; Enum.Parse throws on text
+                        // that is not a member name of the enum.
                         bind.Mode = (BindingMode)Enum.Parse(typeof(BindingMode), ModeValue);
                         bind.UpdateSourceTrigger = (UpdateSourceTrigger)Enum.Parse(typeof(UpdateSourceTrigger), UpdateSourceTriggerValue);
                         element.SetBinding(prop, bind);
                     }
                     //Flag the control that it has binding
-                    ControlHasBindingBehavior.SetHasBinding(element, true);
+                    ControlHasBindingBehavior.SetHasBinding(element, PathValue.Trim().Length > 0);
                 }
 
                 //Close the tabbed layout

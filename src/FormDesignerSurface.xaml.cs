@@ -110,7 +110,6 @@ namespace WPFFormDesigner
             Brush background = myGrid.Background;
 
             GridContainer.Content = null;
-            myGrid = null;
             myGrid = new Grid();
             myGrid.Background = background;
             // Column definitions are copied rather than moved, because a ColumnDefinition cannot
@@ -129,8 +128,8 @@ namespace WPFFormDesigner
         /// </summary>
         private void HookUpGrid()
         {
-            myGrid.Loaded -= _mainGrid_Loaded;
-            myGrid.Loaded += _mainGrid_Loaded;
+            myGrid.Loaded -= myGrid_Loaded;
+            myGrid.Loaded += myGrid_Loaded;
         }
 
         /// <summary>
@@ -290,7 +289,7 @@ namespace WPFFormDesigner
         /// All handlers are removed first so that repeated Loaded events never stack duplicate
         /// mouse handlers.
         /// </summary>
-        private void _mainGrid_Loaded(object sender, RoutedEventArgs e)
+        private void myGrid_Loaded(object sender, RoutedEventArgs e)
         {
             UnloadGrid();
             MouseLeftButtonDown += UserControl_MouseLeftButtonDown;
@@ -399,7 +398,6 @@ namespace WPFFormDesigner
             Ellipse ellipse = e.Source as Ellipse;
             if(ellipse != null)
             {
-                var g = sender as Grid;
                 var gridLayer = ellipse.FindLogicalParent<Grid>();
                 if(gridLayer != null)
                 {
@@ -412,7 +410,7 @@ namespace WPFFormDesigner
                     {
                         // The new row is placed relative to the row of the StackPanel holding the
                         // clicked button.
-                        int r = Grid.GetRow((ellipse.Parent as StackPanel));
+                        int r = Grid.GetRow(ellipse.Parent as StackPanel);
                         gridLayer.AddNewGoldFormGridRow(r);
                         ViewModel.IsDirty = true;
                     }
@@ -428,11 +426,11 @@ namespace WPFFormDesigner
                 {
                     // The property grid is refreshed only when the converter gives a proxy for the
                     // element.
-                    object proxyCollection = _ProxyConverter.Convert(selectedElement, null, null, null);
+                    object proxy = _ProxyConverter.Convert(selectedElement, null, null, null);
 
-                    if (proxyCollection != null)
+                    if (proxy != null)
                     {
-                        ViewModel.PropertiesCommand.Execute(proxyCollection);
+                        ViewModel.PropertiesCommand.Execute(proxy);
                     }
                 }
                 if (selectedElement is Expander)

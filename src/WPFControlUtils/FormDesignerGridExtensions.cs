@@ -106,15 +106,15 @@ namespace WPFFormDesigner.WPFControlUtils
         }
 
         /// <summary>
-        /// Get Grid Children for Row Above or Equal Row Specified.
+        /// Get Grid Children for Row Specified and the Rows Below It.
         /// </summary>
         /// <param name="grid"></param>
         /// <param name="row"></param>
         /// <returns></returns>
-        public static List<UIElement> GetGridCellChildrenForRowAbove(this Grid grid, int row)
+        public static List<UIElement> GetGridCellChildrenForRowAndBelow(this Grid grid, int row)
         {
-            // Despite the name, this selects rows at or below the given index on screen, that is,
-            // with an index greater than or equal to it.
+            // Rows at or below the given index on screen, that is, with an index greater than or
+            // equal to it.
             return grid.Children
                 .Cast<UIElement>()
                 .Where(x => Grid.GetRow(x) >= row)
@@ -130,8 +130,8 @@ namespace WPFFormDesigner.WPFControlUtils
         {
             // Call only after the row's own children are gone; any element still at current_row
             // would move to current_row - 1 and land in the row above.
-            var original_ChildrenOnOriginalRow = myGrid.GetGridCellChildrenForRowAbove(current_row);
-            foreach (UIElement elem in original_ChildrenOnOriginalRow)
+            var rowsToShift = myGrid.GetGridCellChildrenForRowAndBelow(current_row);
+            foreach (UIElement elem in rowsToShift)
             {
                 // Move Rows by Taking Grid Row Elements and Shifting Up.
                 int row = Grid.GetRow(elem);
@@ -148,8 +148,8 @@ namespace WPFFormDesigner.WPFControlUtils
         {
             // Shifts every element at or after the insert index down by one, e.g. inserting at row
             // 3 moves rows 3 and 4 to 4 and 5 and leaves row 3 empty.
-            var new_RowDefinition_RowsToShift = myGrid.GetGridCellChildrenForRowAbove(new_row_index);
-            foreach (UIElement elem in new_RowDefinition_RowsToShift)
+            var rowsToShift = myGrid.GetGridCellChildrenForRowAndBelow(new_row_index);
+            foreach (UIElement elem in rowsToShift)
             {
                 // Move Rows Down by Pushing the Grid Row Elements Down.
                 int row = Grid.GetRow(elem);
@@ -161,11 +161,10 @@ namespace WPFFormDesigner.WPFControlUtils
         /// Add Draggable New Grid Row on Form Grid.
         /// </summary>
         /// <param name="grid"></param>
-        /// <param name="_original_row"></param>
-        public static void AddNewGoldFormGridRow(this Grid grid, int _original_row)
+        /// <param name="current_row"></param>
+        public static void AddNewGoldFormGridRow(this Grid grid, int current_row)
         {
             // 1. Get Current Row and Add new One Below It.
-            int current_row = _original_row;
             // The new row always goes directly below the row that owns the clicked button, e.g.
             // clicking in row 2 fills row 3.
             int new_row_index = current_row + 1;
@@ -183,9 +182,8 @@ namespace WPFFormDesigner.WPFControlUtils
             // 3. Create New Grid Row with Draggable Columns.
             for (int col = 0; col < 6; col++)
             {
-                int new_col = col;
                 // Columns 0 to 5 hold drop cells; column 6 is kept for the add and remove buttons.
-                grid.AddDraggableColumn(new_row_index, new_col);
+                grid.AddDraggableColumn(new_row_index, col);
             }
 
             // 4. Add the Last Column.
@@ -203,8 +201,7 @@ namespace WPFFormDesigner.WPFControlUtils
             btn_Add.Tag = "btn_Add";
             btn_Add.ToolTip = "Add Grid Row below";
             btn_Add.Margin = new Thickness(10, 5, 5, 5);
-            var b_insert_img = GetImageBrushFromPackURI("insert-below.png");
-            btn_Add.Fill = b_insert_img;
+            btn_Add.Fill = GetImageBrushFromPackURI("insert-below.png");
 
             // Add Stuff
             stack.Children.Add(btn_Add);
@@ -216,8 +213,7 @@ namespace WPFFormDesigner.WPFControlUtils
             btn_Remove.Tag = "btn_Remove";
             btn_Remove.ToolTip = "Remove current Grid Row";
             btn_Remove.Margin = new Thickness(10, 5, 10, 5);
-            var b_del_img = GetImageBrushFromPackURI("delete.png");
-            btn_Remove.Fill = b_del_img;
+            btn_Remove.Fill = GetImageBrushFromPackURI("delete.png");
 
             // Add Stuff
             stack.Children.Add(btn_Remove);
@@ -234,8 +230,8 @@ namespace WPFFormDesigner.WPFControlUtils
             btn_Remove.MouseUp += (sender, args) =>
             {
                 // Remove Current Row
-                var rct = args.Source as System.Windows.Shapes.Ellipse;
-                var stackPanel = rct.Parent as StackPanel;
+                var ellipse = args.Source as System.Windows.Shapes.Ellipse;
+                var stackPanel = ellipse.Parent as StackPanel;
                 if (stackPanel != null)
                     grid.RemoveGoldFormGridRow(stackPanel);
             };
@@ -257,8 +253,7 @@ namespace WPFFormDesigner.WPFControlUtils
             Border element_border = new Border();
             // The low opacity below also applies to the border line, so an empty cell shows as a
             // faint gray frame.
-            var gray = new SolidColorBrush(Colors.Gray);
-            element_border.Background = gray;
+            element_border.Background = new SolidColorBrush(Colors.Gray);
             element_border.BorderBrush = Brushes.Black;
             element_border.BorderThickness = new Thickness(2d);
             element_border.HorizontalAlignment = HorizontalAlignment.Stretch;
@@ -306,15 +301,11 @@ namespace WPFFormDesigner.WPFControlUtils
             System.Uri iconUrl = new System.Uri(uri, System.UriKind.RelativeOrAbsolute);
 
             // Add Icon.
-            Image img = new Image();
             BitmapImage bmp = new BitmapImage();
             bmp.BeginInit();
             bmp.UriSource = iconUrl;
             bmp.EndInit();
 
-            img.Source = bmp;
-            // Only the bitmap is used for the brush; the Image element is never placed in the
-            // tree.
             brush.ImageSource = bmp;
 
             return brush;

@@ -21,9 +21,9 @@ namespace WPFFormDesigner.ViewModels
         {
             InitCommands();
         }
-        public virtual System.Windows.Input.ICommand SaveCommand { get; set; }
-        public virtual System.Windows.Input.ICommand SaveAsCommand { get; set; }
-        public virtual System.Windows.Input.ICommand CloseCommand { get; set; }
+        public virtual ICommand SaveCommand { get; set; }
+        public virtual ICommand SaveAsCommand { get; set; }
+        public virtual ICommand CloseCommand { get; set; }
         public ICommand PropertiesCommand { get; set; }
         private bool _isDirty;
         public virtual bool IsDirty
@@ -96,7 +96,7 @@ namespace WPFFormDesigner.ViewModels
         }
 
 
-            public static bool CanClose()
+        public static bool CanClose()
         {
             return true;
         }
@@ -113,7 +113,7 @@ namespace WPFFormDesigner.ViewModels
             if (param != null)
             {
                 // Only non-null selections are broadcast to the property panel.
-                SendMessage("PropertiesObjectSelectedToken", new NotificationEventArgs<object>("Properties Object Selected", param));
+                SendMessage(MessageTokens.PropertiesObjectSelected, new NotificationEventArgs<object>("Properties Object Selected", param));
             }
         }
 

@@ -137,7 +137,7 @@ namespace WPFFormDesigner.ViewModels
         private void SubscribeToMessageBus()
         {
             RegisterToReceiveMessages<object>(
-                "PropertiesObjectSelectedToken",
+                MessageTokens.PropertiesObjectSelected,
                 OnPropertiesObjectSelectedRequested
                 );
         }

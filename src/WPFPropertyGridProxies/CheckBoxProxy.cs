@@ -50,89 +50,89 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         /// Descriptors are stored so ReleaseComponent can detach the same handlers; until then the
         /// check box holds a reference to this proxy.
         /// </summary>
-        private void CaptureComponent(System.Windows.Controls.CheckBox button)
+        private void CaptureComponent(System.Windows.Controls.CheckBox checkBox)
         {
             dpdHeight = DependencyPropertyDescriptor.FromProperty(CheckBox.HeightProperty, typeof(System.Windows.Controls.CheckBox));
-            dpdHeight.AddValueChanged(button, OnHeightChanged);
+            dpdHeight.AddValueChanged(checkBox, OnHeightChanged);
 
             dpdWidth = DependencyPropertyDescriptor.FromProperty(CheckBox.WidthProperty, typeof(System.Windows.Controls.CheckBox));
-            dpdWidth.AddValueChanged(button, OnWidthChanged);
+            dpdWidth.AddValueChanged(checkBox, OnWidthChanged);
 
 
             dpdContent = DependencyPropertyDescriptor.FromProperty(CheckBox.ContentProperty, typeof(System.Windows.Controls.CheckBox));
-            dpdContent.AddValueChanged(button, OnContentChanged);
+            dpdContent.AddValueChanged(checkBox, OnContentChanged);
 
             dpdFontFamily = DependencyPropertyDescriptor.FromProperty(CheckBox.FontFamilyProperty, typeof(System.Windows.Controls.CheckBox));
-            dpdFontFamily.AddValueChanged(button, OnFontFamilyChanged);
+            dpdFontFamily.AddValueChanged(checkBox, OnFontFamilyChanged);
 
             dpdFontStyle = DependencyPropertyDescriptor.FromProperty(CheckBox.FontStyleProperty, typeof(System.Windows.Controls.CheckBox));
-            dpdFontStyle.AddValueChanged(button, OnFontStyleChanged);
+            dpdFontStyle.AddValueChanged(checkBox, OnFontStyleChanged);
 
             dpdFontSize = DependencyPropertyDescriptor.FromProperty(CheckBox.FontSizeProperty, typeof(System.Windows.Controls.CheckBox));
-            dpdFontSize.AddValueChanged(button, OnFontSizeChanged);
+            dpdFontSize.AddValueChanged(checkBox, OnFontSizeChanged);
 
             dpdFontWeight = DependencyPropertyDescriptor.FromProperty(CheckBox.FontWeightProperty, typeof(System.Windows.Controls.CheckBox));
-            dpdFontWeight.AddValueChanged(button, OnFontWeightChanged);
+            dpdFontWeight.AddValueChanged(checkBox, OnFontWeightChanged);
 
             dpdForeground = DependencyPropertyDescriptor.FromProperty(CheckBox.ForegroundProperty, typeof(System.Windows.Controls.CheckBox));
-            dpdForeground.AddValueChanged(button, OnForegroundChanged);
+            dpdForeground.AddValueChanged(checkBox, OnForegroundChanged);
 
             // Also fires when the user clicks the box on the surface, which keeps the grid's
             // IsChecked value current.
             dpdIsChecked = DependencyPropertyDescriptor.FromProperty(CheckBox.IsCheckedProperty, typeof(System.Windows.Controls.CheckBox));
-            dpdIsChecked.AddValueChanged(button, OnIsCheckedChanged);
+            dpdIsChecked.AddValueChanged(checkBox, OnIsCheckedChanged);
         }
 
         /// <summary>
         /// Each removal nulls its field, so repeated calls skip work already done.
         /// </summary>
-        private void ReleaseComponent(System.Windows.Controls.CheckBox button)
+        private void ReleaseComponent(System.Windows.Controls.CheckBox checkBox)
         {
             if (dpdHeight != null)
             {
-                dpdHeight.RemoveValueChanged(button, OnHeightChanged);
+                dpdHeight.RemoveValueChanged(checkBox, OnHeightChanged);
                 dpdHeight = null;
             }
 
             if (dpdWidth != null)
             {
-                dpdWidth.RemoveValueChanged(button, OnWidthChanged);
+                dpdWidth.RemoveValueChanged(checkBox, OnWidthChanged);
                 dpdWidth = null;
             }
 
             if (dpdContent != null)
             {
-                dpdContent.RemoveValueChanged(button, OnContentChanged);
+                dpdContent.RemoveValueChanged(checkBox, OnContentChanged);
                 dpdContent = null;
             }
             if (dpdFontFamily != null)
             {
-                dpdFontFamily.RemoveValueChanged(button, OnFontFamilyChanged);
+                dpdFontFamily.RemoveValueChanged(checkBox, OnFontFamilyChanged);
                 dpdFontFamily = null;
             }
             if (dpdFontStyle != null)
             {
-                dpdFontStyle.RemoveValueChanged(button, OnFontStyleChanged);
+                dpdFontStyle.RemoveValueChanged(checkBox, OnFontStyleChanged);
                 dpdFontStyle = null;
             }
             if (dpdFontSize != null)
             {
-                dpdFontSize.RemoveValueChanged(button, OnFontSizeChanged);
+                dpdFontSize.RemoveValueChanged(checkBox, OnFontSizeChanged);
                 dpdFontSize = null;
             }
             if (dpdFontWeight != null)
             {
-                dpdFontWeight.RemoveValueChanged(button, OnFontWeightChanged);
+                dpdFontWeight.RemoveValueChanged(checkBox, OnFontWeightChanged);
                 dpdFontWeight = null;
             }
             if (dpdForeground != null)
             {
-                dpdForeground.RemoveValueChanged(button, OnForegroundChanged);
+                dpdForeground.RemoveValueChanged(checkBox, OnForegroundChanged);
                 dpdForeground = null;
             }
             if (dpdIsChecked != null)
             {
-                dpdIsChecked.RemoveValueChanged(button, OnIsCheckedChanged);
+                dpdIsChecked.RemoveValueChanged(checkBox, OnIsCheckedChanged);
                 dpdIsChecked = null;
             }
         }

@@ -23,45 +23,45 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         /// Subscribes one value-changed handler per exposed property. Each descriptor is kept in a
         /// field because the same descriptor and handler are needed later to unsubscribe.
         /// </summary>
-        private void CaptureComponent(ComboBox button)
+        private void CaptureComponent(ComboBox comboBox)
         {
             // Descriptors are taken for the ComboBox type, so metadata overrides on that type
             // apply.
             dpdHeight = DependencyPropertyDescriptor.FromProperty(FrameworkElement.HeightProperty, typeof(ComboBox));
-            dpdHeight.AddValueChanged(button, OnHeightChanged);
+            dpdHeight.AddValueChanged(comboBox, OnHeightChanged);
 
             dpdWidth = DependencyPropertyDescriptor.FromProperty(FrameworkElement.WidthProperty, typeof(ComboBox));
-            dpdWidth.AddValueChanged(button, OnWidthChanged);
+            dpdWidth.AddValueChanged(comboBox, OnWidthChanged);
 
             dpdFontFamily = DependencyPropertyDescriptor.FromProperty(Control.FontFamilyProperty, typeof(ComboBox));
-            dpdFontFamily.AddValueChanged(button, OnFontFamilyChanged);
+            dpdFontFamily.AddValueChanged(comboBox, OnFontFamilyChanged);
 
             dpdFontStyle = DependencyPropertyDescriptor.FromProperty(Control.FontStyleProperty, typeof(ComboBox));
-            dpdFontStyle.AddValueChanged(button, OnFontStyleChanged);
+            dpdFontStyle.AddValueChanged(comboBox, OnFontStyleChanged);
 
             dpdFontSize = DependencyPropertyDescriptor.FromProperty(Control.FontSizeProperty, typeof(ComboBox));
-            dpdFontSize.AddValueChanged(button, OnFontSizeChanged);
+            dpdFontSize.AddValueChanged(comboBox, OnFontSizeChanged);
 
             dpdFontWeight = DependencyPropertyDescriptor.FromProperty(Control.FontWeightProperty, typeof(ComboBox));
-            dpdFontWeight.AddValueChanged(button, OnFontWeightChanged);
+            dpdFontWeight.AddValueChanged(comboBox, OnFontWeightChanged);
 
             dpdBackground = DependencyPropertyDescriptor.FromProperty(Control.BackgroundProperty, typeof(ComboBox));
-            dpdBackground.AddValueChanged(button, OnBackgroundChanged);
+            dpdBackground.AddValueChanged(comboBox, OnBackgroundChanged);
 
             dpdForeground = DependencyPropertyDescriptor.FromProperty(Control.ForegroundProperty, typeof(ComboBox));
-            dpdForeground.AddValueChanged(button, OnForegroundChanged);
+            dpdForeground.AddValueChanged(comboBox, OnForegroundChanged);
 
             dpdItemsSource = DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ComboBox));
-            dpdItemsSource.AddValueChanged(button, OnItemsSourceChanged);
+            dpdItemsSource.AddValueChanged(comboBox, OnItemsSourceChanged);
 
             dpdSelectedValue = DependencyPropertyDescriptor.FromProperty(Selector.SelectedValueProperty, typeof(ComboBox));
-            dpdSelectedValue.AddValueChanged(button, OnSelectedValueChanged);
+            dpdSelectedValue.AddValueChanged(comboBox, OnSelectedValueChanged);
 
             dpdSelectedValuePath = DependencyPropertyDescriptor.FromProperty(Selector.SelectedValuePathProperty, typeof(ComboBox));
-            dpdSelectedValuePath.AddValueChanged(button, OnSelectedValuePathChanged);
+            dpdSelectedValuePath.AddValueChanged(comboBox, OnSelectedValuePathChanged);
 
             dpdDisplayMemberPath = DependencyPropertyDescriptor.FromProperty(ItemsControl.DisplayMemberPathProperty, typeof(ComboBox));
-            dpdDisplayMemberPath.AddValueChanged(button, OnDisplayMemberPathChanged);
+            dpdDisplayMemberPath.AddValueChanged(comboBox, OnDisplayMemberPathChanged);
         }
 
         /// <summary>
@@ -69,72 +69,72 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         /// second call does nothing. The order here does not matter; every subscription must have a
         /// matching removal or the control keeps this proxy reachable.
         /// </summary>
-        private void ReleaseComponent(ComboBox button)
+        private void ReleaseComponent(ComboBox comboBox)
         {
             if (dpdFontFamily != null)
             {
-                dpdFontFamily.RemoveValueChanged(button, OnFontFamilyChanged);
+                dpdFontFamily.RemoveValueChanged(comboBox, OnFontFamilyChanged);
                 dpdFontFamily = null;
             }
             if (dpdFontStyle != null)
             {
-                dpdFontStyle.RemoveValueChanged(button, OnFontStyleChanged);
+                dpdFontStyle.RemoveValueChanged(comboBox, OnFontStyleChanged);
                 dpdFontStyle = null;
             }
             if (dpdFontSize != null)
             {
-                dpdFontSize.RemoveValueChanged(button, OnFontSizeChanged);
+                dpdFontSize.RemoveValueChanged(comboBox, OnFontSizeChanged);
                 dpdFontSize = null;
             }
             if (dpdFontWeight != null)
             {
-                dpdFontWeight.RemoveValueChanged(button, OnFontWeightChanged);
+                dpdFontWeight.RemoveValueChanged(comboBox, OnFontWeightChanged);
                 dpdFontWeight = null;
             }
 
             if (dpdBackground != null)
             {
-                dpdBackground.RemoveValueChanged(button, OnBackgroundChanged);
+                dpdBackground.RemoveValueChanged(comboBox, OnBackgroundChanged);
                 dpdBackground = null;
             }
             if (dpdForeground != null)
             {
-                dpdForeground.RemoveValueChanged(button, OnForegroundChanged);
+                dpdForeground.RemoveValueChanged(comboBox, OnForegroundChanged);
                 dpdForeground = null;
             }
             if (dpdItemsSource != null)
             {
-                dpdItemsSource.RemoveValueChanged(button, OnItemsSourceChanged);
+                dpdItemsSource.RemoveValueChanged(comboBox, OnItemsSourceChanged);
                 dpdItemsSource = null;
             }
 
             if (dpdHeight != null)
             {
-                dpdHeight.RemoveValueChanged(button, OnHeightChanged);
+                dpdHeight.RemoveValueChanged(comboBox, OnHeightChanged);
                 dpdHeight = null;
             }
 
             if (dpdWidth != null)
             {
-                dpdWidth.RemoveValueChanged(button, OnWidthChanged);
+                dpdWidth.RemoveValueChanged(comboBox, OnWidthChanged);
                 dpdWidth = null;
             }
 
             if (dpdSelectedValue != null)
             {
-                dpdSelectedValue.RemoveValueChanged(button, OnSelectedValueChanged);
+                dpdSelectedValue.RemoveValueChanged(comboBox, OnSelectedValueChanged);
                 dpdSelectedValue = null;
             }
 
             if (dpdSelectedValuePath != null)
             {
-                dpdSelectedValuePath.RemoveValueChanged(button, OnSelectedValuePathChanged);
+                dpdSelectedValuePath.RemoveValueChanged(comboBox, OnSelectedValuePathChanged);
                 dpdSelectedValuePath = null;
             }
 
             if (dpdDisplayMemberPath != null)
             {
-                dpdDisplayMemberPath.RemoveValueChanged(button, OnDisplayMemberPathChanged);
+                dpdDisplayMemberPath.RemoveValueChanged(comboBox, OnDisplayMemberPathChanged);
                 dpdDisplayMemberPath = null;
             }
         }
@@ -212,10 +212,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         [Category("Display")]
         public double Width
         {
-            // Button.WidthProperty is the same FrameworkElement.WidthProperty, so this reads the
-            // ComboBox's own width.
-            get { return (double)component.GetValue(Button.WidthProperty); }
-            set { component.SetValue(Button.WidthProperty, value); }
+            get { return (double)component.GetValue(ComboBox.WidthProperty); }
+            set { component.SetValue(ComboBox.WidthProperty, value); }
         }
         #endregion
 
@@ -223,8 +221,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         [Category("Display")]
         public double Height
         {
-            get { return (double)component.GetValue(Button.HeightProperty); }
-            set { component.SetValue(Button.HeightProperty, value); }
+            get { return (double)component.GetValue(ComboBox.HeightProperty); }
+            set { component.SetValue(ComboBox.HeightProperty, value); }
         }
 
 
@@ -239,8 +237,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         public FontFamily FontFamily
         {
             // Returns null if the value is not a FontFamily.
-            get { return component.GetValue(Button.FontFamilyProperty) as FontFamily; }
-            set { component.SetValue(Button.FontFamilyProperty, value); }
+            get { return component.GetValue(ComboBox.FontFamilyProperty) as FontFamily; }
+            set { component.SetValue(ComboBox.FontFamilyProperty, value); }
         }
 
         /// <summary>
@@ -252,8 +250,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         {
             // FontStyle, FontSize and FontWeight are value types here, so the unboxing casts
             // assume the property always holds a value of that type.
-            get { return (FontStyle)component.GetValue(Button.FontStyleProperty); }
-            set { component.SetValue(Button.FontStyleProperty, value); }
+            get { return (FontStyle)component.GetValue(ComboBox.FontStyleProperty); }
+            set { component.SetValue(ComboBox.FontStyleProperty, value); }
         }
 
         /// <summary>
@@ -263,8 +261,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         [Category("Display")]
         public double FontSize
         {
-            get { return (double)component.GetValue(Button.FontSizeProperty); }
-            set { component.SetValue(Button.FontSizeProperty, value); }
+            get { return (double)component.GetValue(ComboBox.FontSizeProperty); }
+            set { component.SetValue(ComboBox.FontSizeProperty, value); }
         }
 
         /// <summary>
@@ -274,8 +272,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         [Category("Display")]
         public FontWeight FontWeight
         {
-            get { return (FontWeight)component.GetValue(Button.FontWeightProperty); }
-            set { component.SetValue(Button.FontWeightProperty, value); }
+            get { return (FontWeight)component.GetValue(ComboBox.FontWeightProperty); }
+            set { component.SetValue(ComboBox.FontWeightProperty, value); }
         }
 
         #endregion
@@ -290,8 +288,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         public SolidColorBrush Background
         {
             // A brush that is not a SolidColorBrush, such as a gradient, reads as null here.
-            get { return component.GetValue(Button.BackgroundProperty) as SolidColorBrush; }
-            set { component.SetValue(Button.BackgroundProperty, value); }
+            get { return component.GetValue(ComboBox.BackgroundProperty) as SolidColorBrush; }
+            set { component.SetValue(ComboBox.BackgroundProperty, value); }
         }
 
         /// <summary>

@@ -86,104 +86,104 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         /// Subscribes to every property shown in the grid so edits made directly on the control,
         /// such as resizing on the surface, refresh the grid.
         /// </summary>
-        private void CaptureComponent(DatePicker button)
+        private void CaptureComponent(DatePicker datePicker)
         {
             dpdHeight = DependencyPropertyDescriptor.FromProperty(DatePicker.HeightProperty, typeof(DatePicker));
-            dpdHeight.AddValueChanged(button, OnHeightChanged);
+            dpdHeight.AddValueChanged(datePicker, OnHeightChanged);
 
             dpdWidth = DependencyPropertyDescriptor.FromProperty(DatePicker.WidthProperty, typeof(DatePicker));
-            dpdWidth.AddValueChanged(button, OnWidthChanged);
+            dpdWidth.AddValueChanged(datePicker, OnWidthChanged);
 
             dpdFontFamily = DependencyPropertyDescriptor.FromProperty(DatePicker.FontFamilyProperty, typeof(DatePicker));
-            dpdFontFamily.AddValueChanged(button, OnFontFamilyChanged);
+            dpdFontFamily.AddValueChanged(datePicker, OnFontFamilyChanged);
 
             dpdFontStyle = DependencyPropertyDescriptor.FromProperty(DatePicker.FontStyleProperty, typeof(DatePicker));
-            dpdFontStyle.AddValueChanged(button, OnFontStyleChanged);
+            dpdFontStyle.AddValueChanged(datePicker, OnFontStyleChanged);
 
             dpdFontSize = DependencyPropertyDescriptor.FromProperty(DatePicker.FontSizeProperty, typeof(DatePicker));
-            dpdFontSize.AddValueChanged(button, OnFontSizeChanged);
+            dpdFontSize.AddValueChanged(datePicker, OnFontSizeChanged);
 
             dpdFontWeight = DependencyPropertyDescriptor.FromProperty(DatePicker.FontWeightProperty, typeof(DatePicker));
-            dpdFontWeight.AddValueChanged(button, OnFontWeightChanged);
+            dpdFontWeight.AddValueChanged(datePicker, OnFontWeightChanged);
 
             dpdBackground = DependencyPropertyDescriptor.FromProperty(DatePicker.BackgroundProperty, typeof(DatePicker));
-            dpdBackground.AddValueChanged(button, OnBackgroundChanged);
+            dpdBackground.AddValueChanged(datePicker, OnBackgroundChanged);
 
             dpdForeground = DependencyPropertyDescriptor.FromProperty(DatePicker.ForegroundProperty, typeof(DatePicker));
-            dpdForeground.AddValueChanged(button, OnForegroundChanged);
+            dpdForeground.AddValueChanged(datePicker, OnForegroundChanged);
 
             dpdDisplayDate = DependencyPropertyDescriptor.FromProperty(DatePicker.DisplayDateProperty, typeof(DatePicker));
-            dpdDisplayDate.AddValueChanged(button, OnDisplayDateChanged);
+            dpdDisplayDate.AddValueChanged(datePicker, OnDisplayDateChanged);
 
             dpdSelectedDate = DependencyPropertyDescriptor.FromProperty(DatePicker.SelectedDateProperty, typeof(DatePicker));
-            dpdSelectedDate.AddValueChanged(button, OnSelectedDateChanged);
+            dpdSelectedDate.AddValueChanged(datePicker, OnSelectedDateChanged);
 
             dpdName = DependencyPropertyDescriptor.FromProperty(DatePicker.NameProperty, typeof(DatePicker));
-            dpdName.AddValueChanged(button, OnNameChanged);
+            dpdName.AddValueChanged(datePicker, OnNameChanged);
         }
 
         /// <summary>
         /// Each descriptor is cleared after removal so a second call does nothing.
         /// </summary>
-        private void ReleaseComponent(DatePicker button)
+        private void ReleaseComponent(DatePicker datePicker)
         {
             if (dpdHeight != null)
             {
-                dpdHeight.RemoveValueChanged(button, OnHeightChanged);
+                dpdHeight.RemoveValueChanged(datePicker, OnHeightChanged);
                 dpdHeight = null;
             }
 
             if (dpdWidth != null)
             {
-                dpdWidth.RemoveValueChanged(button, OnWidthChanged);
+                dpdWidth.RemoveValueChanged(datePicker, OnWidthChanged);
                 dpdWidth = null;
             }
             if (dpdFontFamily != null)
             {
-                dpdFontFamily.RemoveValueChanged(button, OnFontFamilyChanged);
+                dpdFontFamily.RemoveValueChanged(datePicker, OnFontFamilyChanged);
                 dpdFontFamily = null;
             }
             if (dpdFontStyle != null)
             {
-                dpdFontStyle.RemoveValueChanged(button, OnFontStyleChanged);
+                dpdFontStyle.RemoveValueChanged(datePicker, OnFontStyleChanged);
                 dpdFontStyle = null;
             }
             if (dpdFontSize != null)
             {
-                dpdFontSize.RemoveValueChanged(button, OnFontSizeChanged);
+                dpdFontSize.RemoveValueChanged(datePicker, OnFontSizeChanged);
                 dpdFontSize = null;
             }
             if (dpdFontWeight != null)
             {
-                dpdFontWeight.RemoveValueChanged(button, OnFontWeightChanged);
+                dpdFontWeight.RemoveValueChanged(datePicker, OnFontWeightChanged);
                 dpdFontWeight = null;
             }
             if (dpdBackground != null)
             {
-                dpdBackground.RemoveValueChanged(button, OnBackgroundChanged);
+                dpdBackground.RemoveValueChanged(datePicker, OnBackgroundChanged);
                 dpdBackground = null;
             }
             if (dpdForeground != null)
             {
-                dpdForeground.RemoveValueChanged(button, OnForegroundChanged);
+                dpdForeground.RemoveValueChanged(datePicker, OnForegroundChanged);
                 dpdForeground = null;
             }
             if (dpdDisplayDate != null)
             {
-                dpdDisplayDate.RemoveValueChanged(button, OnDisplayDateChanged);
+                dpdDisplayDate.RemoveValueChanged(datePicker, OnDisplayDateChanged);
                 dpdDisplayDate = null;
             }
 
 
             if (dpdSelectedDate != null)
             {
-                dpdSelectedDate.RemoveValueChanged(button, OnSelectedDateChanged);
+                dpdSelectedDate.RemoveValueChanged(datePicker, OnSelectedDateChanged);
                 dpdSelectedDate = null;
             }
 
             if (dpdName != null)
             {
-                dpdName.RemoveValueChanged(button, OnNameChanged);
+                dpdName.RemoveValueChanged(datePicker, OnNameChanged);
                 dpdName = null;
             }
         }
@@ -192,76 +192,74 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
 
         public double Width
         {
-            // Button.WidthProperty is the same FrameworkElement property that DatePicker uses, so
-            // it reads the date picker's own value.
-            get { return (double)component.GetValue(Button.WidthProperty); }
+            get { return (double)component.GetValue(DatePicker.WidthProperty); }
             set
             {
-                component.SetValue(Button.WidthProperty, value);
+                component.SetValue(DatePicker.WidthProperty, value);
             }
         }
 
         public double Height
         {
-            get { return (double)component.GetValue(Button.HeightProperty); }
+            get { return (double)component.GetValue(DatePicker.HeightProperty); }
             set
             {
-                component.SetValue(Button.HeightProperty, value);
+                component.SetValue(DatePicker.HeightProperty, value);
             }
         }
 
         public FontFamily FontFamily
         {
-            get { return (FontFamily)component.GetValue(Button.FontFamilyProperty); }
+            get { return (FontFamily)component.GetValue(DatePicker.FontFamilyProperty); }
             set
             {
-                component.SetValue(Button.FontFamilyProperty, value);
+                component.SetValue(DatePicker.FontFamilyProperty, value);
             }
         }
 
         public FontStyle FontStyle
         {
-            get { return (FontStyle)component.GetValue(Button.FontStyleProperty); }
+            get { return (FontStyle)component.GetValue(DatePicker.FontStyleProperty); }
             set
             {
-                component.SetValue(Button.FontStyleProperty, value);
+                component.SetValue(DatePicker.FontStyleProperty, value);
             }
         }
 
         public double FontSize
         {
-            get { return (double)component.GetValue(Button.FontSizeProperty); }
+            get { return (double)component.GetValue(DatePicker.FontSizeProperty); }
             set
             {
-                component.SetValue(Button.FontSizeProperty, value);
+                component.SetValue(DatePicker.FontSizeProperty, value);
             }
         }
 
         public FontWeight FontWeight
         {
-            get { return (FontWeight)component.GetValue(Button.FontWeightProperty); }
+            get { return (FontWeight)component.GetValue(DatePicker.FontWeightProperty); }
             set
             {
-                component.SetValue(Button.FontWeightProperty, value);
+                component.SetValue(DatePicker.FontWeightProperty, value);
             }
         }
 
         public SolidColorBrush Background
         {
             // Returns null when the brush is not a SolidColorBrush, for example a gradient.
-            get { return component.GetValue(Button.BackgroundProperty) as SolidColorBrush; }
+            get { return component.GetValue(DatePicker.BackgroundProperty) as SolidColorBrush; }
             set
             {
-                component.SetValue(Button.BackgroundProperty, value);
+                component.SetValue(DatePicker.BackgroundProperty, value);
             }
         }
 
         public SolidColorBrush Foreground
         {
-            get { return component.GetValue(Button.ForegroundProperty) as SolidColorBrush; }
+            get { return component.GetValue(DatePicker.ForegroundProperty) as SolidColorBrush; }
             set
             {
-                component.SetValue(Button.ForegroundProperty, value);
+                component.SetValue(DatePicker.ForegroundProperty, value);
             }
         }
 
@@ -312,10 +310,10 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         public string Name
         {
             // Changing Name is picked up by OnNameChanged through the Name descriptor.
-            get { return component.GetValue(Button.NameProperty) as string; }
+            get { return component.GetValue(DatePicker.NameProperty) as string; }
             set
             {
-                component.SetValue(Button.NameProperty, value);
+                component.SetValue(DatePicker.NameProperty, value);
             }
         }
 

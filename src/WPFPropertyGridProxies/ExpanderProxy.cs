@@ -27,7 +27,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         private DependencyPropertyDescriptor dpdBackground;
         private DependencyPropertyDescriptor dpdForeground;
         private DependencyPropertyDescriptor dpdMargin;
-        private DependencyPropertyDescriptor dpdVisibilty;
+        private DependencyPropertyDescriptor dpdVisibility;
         private DependencyPropertyDescriptor dpdName;
 
         #endregion
@@ -232,101 +232,101 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         /// descriptor, so the proxy stays alive until ReleaseComponent runs. The finalizer alone
         /// never detaches these listeners.
         /// </summary>
-        private void CaptureComponent(Expander button)
+        private void CaptureComponent(Expander expander)
         {
             this.dpdHeader = DependencyPropertyDescriptor.FromProperty(HeaderedContentControl.HeaderProperty, typeof(Expander));
-            this.dpdHeader.AddValueChanged(button, OnHeaderChanged);
+            this.dpdHeader.AddValueChanged(expander, OnHeaderChanged);
 
             this.dpdFontFamily = DependencyPropertyDescriptor.FromProperty(Control.FontFamilyProperty, typeof(Expander));
-            this.dpdFontFamily.AddValueChanged(button, OnFontFamilyChanged);
+            this.dpdFontFamily.AddValueChanged(expander, OnFontFamilyChanged);
 
             this.dpdFontStyle = DependencyPropertyDescriptor.FromProperty(Control.FontStyleProperty, typeof(Expander));
-            this.dpdFontStyle.AddValueChanged(button, OnFontStyleChanged);
+            this.dpdFontStyle.AddValueChanged(expander, OnFontStyleChanged);
 
             this.dpdFontSize = DependencyPropertyDescriptor.FromProperty(Control.FontSizeProperty, typeof(Expander));
-            this.dpdFontSize.AddValueChanged(button, OnFontSizeChanged);
+            this.dpdFontSize.AddValueChanged(expander, OnFontSizeChanged);
 
             this.dpdFontWeight = DependencyPropertyDescriptor.FromProperty(Control.FontWeightProperty, typeof(Expander));
-            this.dpdFontWeight.AddValueChanged(button, OnFontWeightChanged);
+            this.dpdFontWeight.AddValueChanged(expander, OnFontWeightChanged);
 
             this.dpdBackground = DependencyPropertyDescriptor.FromProperty(Control.BackgroundProperty, typeof(Expander));
-            this.dpdBackground.AddValueChanged(button, OnBackgroundChanged);
+            this.dpdBackground.AddValueChanged(expander, OnBackgroundChanged);
 
             this.dpdForeground = DependencyPropertyDescriptor.FromProperty(Control.ForegroundProperty, typeof(Expander));
-            this.dpdForeground.AddValueChanged(button, OnForegroundChanged);
+            this.dpdForeground.AddValueChanged(expander, OnForegroundChanged);
 
             this.dpdMargin = DependencyPropertyDescriptor.FromProperty(FrameworkElement.MarginProperty, typeof(Expander));
-            this.dpdMargin.AddValueChanged(button, OnMarginChanged);
+            this.dpdMargin.AddValueChanged(expander, OnMarginChanged);
 
-            this.dpdVisibilty = DependencyPropertyDescriptor.FromProperty(UIElement.VisibilityProperty, typeof(Expander));
-            this.dpdVisibilty.AddValueChanged(button, OnVisibilityChanged);
+            this.dpdVisibility = DependencyPropertyDescriptor.FromProperty(UIElement.VisibilityProperty, typeof(Expander));
+            this.dpdVisibility.AddValueChanged(expander, OnVisibilityChanged);
 
             this.dpdName = DependencyPropertyDescriptor.FromProperty(FrameworkElement.NameProperty, typeof(Expander));
-            this.dpdName.AddValueChanged(button, OnNameChanged);
+            this.dpdName.AddValueChanged(expander, OnNameChanged);
         }
 
         /// <summary>
         /// Each descriptor field is nulled after removal, so calling this again is harmless.
         /// </summary>
-        private void ReleaseComponent(Expander button)
+        private void ReleaseComponent(Expander expander)
         {
             if (this.dpdHeader != null)
             {
-                this.dpdHeader.RemoveValueChanged(button, OnHeaderChanged);
+                this.dpdHeader.RemoveValueChanged(expander, OnHeaderChanged);
                 this.dpdHeader = null;
             }
 
             if (this.dpdFontFamily != null)
             {
-                this.dpdFontFamily.RemoveValueChanged(button, OnFontFamilyChanged);
+                this.dpdFontFamily.RemoveValueChanged(expander, OnFontFamilyChanged);
                 this.dpdFontFamily = null;
             }
 
             if (this.dpdFontStyle != null)
             {
-                this.dpdFontStyle.RemoveValueChanged(button, OnFontStyleChanged);
+                this.dpdFontStyle.RemoveValueChanged(expander, OnFontStyleChanged);
                 this.dpdFontStyle = null;
             }
 
             if (this.dpdFontSize != null)
             {
-                this.dpdFontSize.RemoveValueChanged(button, OnFontSizeChanged);
+                this.dpdFontSize.RemoveValueChanged(expander, OnFontSizeChanged);
                 this.dpdFontSize = null;
             }
 
             if (this.dpdFontWeight != null)
             {
-                this.dpdFontWeight.RemoveValueChanged(button, OnFontWeightChanged);
+                this.dpdFontWeight.RemoveValueChanged(expander, OnFontWeightChanged);
                 this.dpdFontWeight = null;
             }
 
             if (this.dpdBackground != null)
             {
-                this.dpdBackground.RemoveValueChanged(button, OnBackgroundChanged);
+                this.dpdBackground.RemoveValueChanged(expander, OnBackgroundChanged);
                 this.dpdBackground = null;
             }
 
             if (this.dpdForeground != null)
             {
-                this.dpdForeground.RemoveValueChanged(button, OnForegroundChanged);
+                this.dpdForeground.RemoveValueChanged(expander, OnForegroundChanged);
                 this.dpdForeground = null;
             }
 
             if (this.dpdMargin != null)
             {
-                this.dpdMargin.RemoveValueChanged(button, OnMarginChanged);
+                this.dpdMargin.RemoveValueChanged(expander, OnMarginChanged);
                 this.dpdMargin = null;
             }
 
-            if (this.dpdVisibilty != null)
+            if (this.dpdVisibility != null)
             {
-                this.dpdVisibilty.RemoveValueChanged(button, OnVisibilityChanged);
-                this.dpdVisibilty = null;
+                this.dpdVisibility.RemoveValueChanged(expander, OnVisibilityChanged);
+                this.dpdVisibility = null;
             }
 
             if (this.dpdName != null)
             {
-                this.dpdName.RemoveValueChanged(button, OnNameChanged);
+                this.dpdName.RemoveValueChanged(expander, OnNameChanged);
                 this.dpdName = null;
             }
         }

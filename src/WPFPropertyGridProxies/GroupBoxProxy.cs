@@ -31,7 +31,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         private DependencyPropertyDescriptor dpdBackground;
         private DependencyPropertyDescriptor dpdForeground;
         private DependencyPropertyDescriptor dpdMargin;
-        private DependencyPropertyDescriptor dpdVisibilty;
+        private DependencyPropertyDescriptor dpdVisibility;
         private DependencyPropertyDescriptor dpdName;
         #endregion
 
@@ -231,106 +231,106 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         #endregion
 
         #region Base Methods
-        private void CaptureComponent(GroupBox button)
+        private void CaptureComponent(GroupBox groupBox)
         {
             this.dpdHeader = DependencyPropertyDescriptor.FromProperty(HeaderedContentControl.HeaderProperty, typeof(GroupBox));
             // AddValueChanged holds a strong reference to this proxy, so the proxy stays alive as
             // long as the control until Dispose removes the handlers.
-            this.dpdHeader.AddValueChanged(button, this.OnHeaderChanged);
+            this.dpdHeader.AddValueChanged(groupBox, this.OnHeaderChanged);
 
             this.dpdFontFamily = DependencyPropertyDescriptor.FromProperty(Control.FontFamilyProperty, typeof(GroupBox));
-            this.dpdFontFamily.AddValueChanged(button, this.OnFontFamilyChanged);
+            this.dpdFontFamily.AddValueChanged(groupBox, this.OnFontFamilyChanged);
 
             this.dpdFontStyle = DependencyPropertyDescriptor.FromProperty(Control.FontStyleProperty, typeof(GroupBox));
-            this.dpdFontStyle.AddValueChanged(button, this.OnFontStyleChanged);
+            this.dpdFontStyle.AddValueChanged(groupBox, this.OnFontStyleChanged);
 
             this.dpdFontSize = DependencyPropertyDescriptor.FromProperty(Control.FontSizeProperty, typeof(GroupBox));
-            this.dpdFontSize.AddValueChanged(button, this.OnFontSizeChanged);
+            this.dpdFontSize.AddValueChanged(groupBox, this.OnFontSizeChanged);
 
             this.dpdFontWeight = DependencyPropertyDescriptor.FromProperty(Control.FontWeightProperty, typeof(GroupBox));
-            this.dpdFontWeight.AddValueChanged(button, this.OnFontWeightChanged);
+            this.dpdFontWeight.AddValueChanged(groupBox, this.OnFontWeightChanged);
 
             this.dpdBackground = DependencyPropertyDescriptor.FromProperty(Control.BackgroundProperty, typeof(GroupBox));
-            this.dpdBackground.AddValueChanged(button, this.OnBackgroundChanged);
+            this.dpdBackground.AddValueChanged(groupBox, this.OnBackgroundChanged);
 
             this.dpdForeground = DependencyPropertyDescriptor.FromProperty(Control.ForegroundProperty, typeof(GroupBox));
-            this.dpdForeground.AddValueChanged(button, this.OnForegroundChanged);
+            this.dpdForeground.AddValueChanged(groupBox, this.OnForegroundChanged);
 
             this.dpdMargin = DependencyPropertyDescriptor.FromProperty(FrameworkElement.MarginProperty, typeof(GroupBox));
-            this.dpdMargin.AddValueChanged(button, this.OnMarginChanged);
+            this.dpdMargin.AddValueChanged(groupBox, this.OnMarginChanged);
 
-            this.dpdVisibilty = DependencyPropertyDescriptor.FromProperty(UIElement.VisibilityProperty, typeof(GroupBox));
-            this.dpdVisibilty.AddValueChanged(button, this.OnVisibilityChanged);
+            this.dpdVisibility = DependencyPropertyDescriptor.FromProperty(UIElement.VisibilityProperty, typeof(GroupBox));
+            this.dpdVisibility.AddValueChanged(groupBox, this.OnVisibilityChanged);
 
             this.dpdName = DependencyPropertyDescriptor.FromProperty(FrameworkElement.NameProperty, typeof(GroupBox));
-            this.dpdName.AddValueChanged(button, this.OnNameChanged);
+            this.dpdName.AddValueChanged(groupBox, this.OnNameChanged);
         }
 
         /// <summary>
         /// Release all Event Handlers from Captured Component.
         /// </summary>
-        /// <param name="button"></param>
-        private void ReleaseComponent(GroupBox button)
+        /// <param name="groupBox"></param>
+        private void ReleaseComponent(GroupBox groupBox)
         {
             if (this.dpdHeader != null)
             {
                 // Removing needs the same descriptor, control and handler that were added, so the
                 // control passed here must be the one captured.
-                this.dpdHeader.RemoveValueChanged(button, this.OnHeaderChanged);
+                this.dpdHeader.RemoveValueChanged(groupBox, this.OnHeaderChanged);
                 this.dpdHeader = null;
             }
 
             if (this.dpdFontFamily != null)
             {
-                this.dpdFontFamily.RemoveValueChanged(button, this.OnFontFamilyChanged);
+                this.dpdFontFamily.RemoveValueChanged(groupBox, this.OnFontFamilyChanged);
                 this.dpdFontFamily = null;
             }
 
             if (this.dpdFontStyle != null)
             {
-                this.dpdFontStyle.RemoveValueChanged(button, this.OnFontStyleChanged);
+                this.dpdFontStyle.RemoveValueChanged(groupBox, this.OnFontStyleChanged);
                 this.dpdFontStyle = null;
             }
 
             if (this.dpdFontSize != null)
             {
-                this.dpdFontSize.RemoveValueChanged(button, this.OnFontSizeChanged);
+                this.dpdFontSize.RemoveValueChanged(groupBox, this.OnFontSizeChanged);
                 this.dpdFontSize = null;
             }
 
             if (this.dpdFontWeight != null)
             {
-                this.dpdFontWeight.RemoveValueChanged(button, this.OnFontWeightChanged);
+                this.dpdFontWeight.RemoveValueChanged(groupBox, this.OnFontWeightChanged);
                 this.dpdFontWeight = null;
             }
 
             if (this.dpdBackground != null)
             {
-                this.dpdBackground.RemoveValueChanged(button, this.OnBackgroundChanged);
+                this.dpdBackground.RemoveValueChanged(groupBox, this.OnBackgroundChanged);
                 this.dpdBackground = null;
             }
 
             if (this.dpdForeground != null)
             {
-                this.dpdForeground.RemoveValueChanged(button, this.OnForegroundChanged);
+                this.dpdForeground.RemoveValueChanged(groupBox, this.OnForegroundChanged);
                 this.dpdForeground = null;
             }
 
             if (this.dpdMargin != null)
             {
-                this.dpdMargin.RemoveValueChanged(button, this.OnMarginChanged);
+                this.dpdMargin.RemoveValueChanged(groupBox, this.OnMarginChanged);
                 this.dpdMargin = null;
             }
 
-            if (this.dpdVisibilty != null)
+            if (this.dpdVisibility != null)
             {
-                this.dpdVisibilty.RemoveValueChanged(button, this.OnVisibilityChanged);
-                this.dpdVisibilty = null;
+                this.dpdVisibility.RemoveValueChanged(groupBox, this.OnVisibilityChanged);
+                this.dpdVisibility = null;
             }
 
             if (this.dpdName != null)
             {
-                this.dpdName.RemoveValueChanged(button, this.OnNameChanged);
+                this.dpdName.RemoveValueChanged(groupBox, this.OnNameChanged);
                 this.dpdName = null;
             }
         }

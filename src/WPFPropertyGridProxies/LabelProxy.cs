@@ -43,71 +43,69 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         /// Each descriptor is kept in a field so ReleaseComponent can unhook the exact handler
         /// later; AddValueChanged keeps the proxy reachable from the label until it is removed.
         /// </summary>
-        private void CaptureComponent(System.Windows.Controls.Label button)
+        private void CaptureComponent(System.Windows.Controls.Label label)
         {
             dpdContent = DependencyPropertyDescriptor.FromProperty(Label.ContentProperty, typeof(System.Windows.Controls.Label));
-            dpdContent.AddValueChanged(button, OnContentChanged);
+            dpdContent.AddValueChanged(label, OnContentChanged);
 
-            // The Button-owned font and brush properties are the same dependency properties Label
-            // inherits from Control, so they resolve correctly for a Label.
-            dpdFontFamily = DependencyPropertyDescriptor.FromProperty(Button.FontFamilyProperty, typeof(System.Windows.Controls.Label));
-            dpdFontFamily.AddValueChanged(button, OnFontFamilyChanged);
+            dpdFontFamily = DependencyPropertyDescriptor.FromProperty(Label.FontFamilyProperty, typeof(System.Windows.Controls.Label));
+            dpdFontFamily.AddValueChanged(label, OnFontFamilyChanged);
 
-            dpdFontStyle = DependencyPropertyDescriptor.FromProperty(Button.FontStyleProperty, typeof(System.Windows.Controls.Label));
-            dpdFontStyle.AddValueChanged(button, OnFontStyleChanged);
+            dpdFontStyle = DependencyPropertyDescriptor.FromProperty(Label.FontStyleProperty, typeof(System.Windows.Controls.Label));
+            dpdFontStyle.AddValueChanged(label, OnFontStyleChanged);
 
-            dpdFontSize = DependencyPropertyDescriptor.FromProperty(Button.FontSizeProperty, typeof(System.Windows.Controls.Label));
-            dpdFontSize.AddValueChanged(button, OnFontSizeChanged);
+            dpdFontSize = DependencyPropertyDescriptor.FromProperty(Label.FontSizeProperty, typeof(System.Windows.Controls.Label));
+            dpdFontSize.AddValueChanged(label, OnFontSizeChanged);
 
-            dpdFontWeight = DependencyPropertyDescriptor.FromProperty(Button.FontWeightProperty, typeof(System.Windows.Controls.Label));
-            dpdFontWeight.AddValueChanged(button, OnFontWeightChanged);
+            dpdFontWeight = DependencyPropertyDescriptor.FromProperty(Label.FontWeightProperty, typeof(System.Windows.Controls.Label));
+            dpdFontWeight.AddValueChanged(label, OnFontWeightChanged);
 
-            dpdBackground = DependencyPropertyDescriptor.FromProperty(Button.BackgroundProperty, typeof(System.Windows.Controls.Label));
-            dpdBackground.AddValueChanged(button, OnBackgroundChanged);
+            dpdBackground = DependencyPropertyDescriptor.FromProperty(Label.BackgroundProperty, typeof(System.Windows.Controls.Label));
+            dpdBackground.AddValueChanged(label, OnBackgroundChanged);
 
-            dpdForeground = DependencyPropertyDescriptor.FromProperty(Button.ForegroundProperty, typeof(System.Windows.Controls.Label));
-            dpdForeground.AddValueChanged(button, OnForegroundChanged);
+            dpdForeground = DependencyPropertyDescriptor.FromProperty(Label.ForegroundProperty, typeof(System.Windows.Controls.Label));
+            dpdForeground.AddValueChanged(label, OnForegroundChanged);
         }
 
         /// <summary>
         /// Safe to call more than once: each field is nulled after removal and skipped on the next
         /// pass.
         /// </summary>
-        private void ReleaseComponent(System.Windows.Controls.Label button)
+        private void ReleaseComponent(System.Windows.Controls.Label label)
         {
             if (dpdContent != null)
             {
-                dpdContent.RemoveValueChanged(button, OnContentChanged);
+                dpdContent.RemoveValueChanged(label, OnContentChanged);
                 dpdContent = null;
             }
             if (dpdFontFamily != null)
             {
-                dpdFontFamily.RemoveValueChanged(button, OnFontFamilyChanged);
+                dpdFontFamily.RemoveValueChanged(label, OnFontFamilyChanged);
                 dpdFontFamily = null;
             }
             if (dpdFontStyle != null)
             {
-                dpdFontStyle.RemoveValueChanged(button, OnFontStyleChanged);
+                dpdFontStyle.RemoveValueChanged(label, OnFontStyleChanged);
                 dpdFontStyle = null;
             }
             if (dpdFontSize != null)
             {
-                dpdFontSize.RemoveValueChanged(button, OnFontSizeChanged);
+                dpdFontSize.RemoveValueChanged(label, OnFontSizeChanged);
                 dpdFontSize = null;
             }
             if (dpdFontWeight != null)
             {
-                dpdFontWeight.RemoveValueChanged(button, OnFontWeightChanged);
+                dpdFontWeight.RemoveValueChanged(label, OnFontWeightChanged);
                 dpdFontWeight = null;
             }
             if (dpdBackground != null)
             {
-                dpdBackground.RemoveValueChanged(button, OnBackgroundChanged);
+                dpdBackground.RemoveValueChanged(label, OnBackgroundChanged);
                 dpdBackground = null;
             }
             if (dpdForeground != null)
             {
-                dpdForeground.RemoveValueChanged(button, OnForegroundChanged);
+                dpdForeground.RemoveValueChanged(label, OnForegroundChanged);
                 dpdForeground = null;
             }
         }
@@ -190,11 +188,11 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             {
                 // A FontFamily read through as yields null only if the stored value has another
                 // type.
-                return component.GetValue(Button.FontFamilyProperty) as System.Windows.Media.FontFamily;
+                return component.GetValue(Label.FontFamilyProperty) as System.Windows.Media.FontFamily;
             }
             set
             {
-                component.SetValue(Button.FontFamilyProperty, value);
+                component.SetValue(Label.FontFamilyProperty, value);
             }
         }
 
@@ -204,11 +202,11 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             {
                 // FontStyle, FontSize and FontWeight are value types with defaults on every
                 // control, so the direct casts do not meet null.
-                return (System.Windows.FontStyle)component.GetValue(Button.FontStyleProperty);
+                return (System.Windows.FontStyle)component.GetValue(Label.FontStyleProperty);
             }
             set
             {
-                component.SetValue(Button.FontStyleProperty, value);
+                component.SetValue(Label.FontStyleProperty, value);
             }
         }
 
@@ -216,11 +214,11 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         {
             get
             {
-                return (double)component.GetValue(Button.FontSizeProperty);
+                return (double)component.GetValue(Label.FontSizeProperty);
             }
             set
             {
-                component.SetValue(Button.FontSizeProperty, value);
+                component.SetValue(Label.FontSizeProperty, value);
             }
         }
 
@@ -228,11 +226,11 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         {
             get
             {
-                return (System.Windows.FontWeight)component.GetValue(Button.FontWeightProperty);
+                return (System.Windows.FontWeight)component.GetValue(Label.FontWeightProperty);
             }
             set
             {
-                component.SetValue(Button.FontWeightProperty, value);
+                component.SetValue(Label.FontWeightProperty, value);
             }
         }
 

@@ -60,7 +60,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             }
             set
             {
-                component.SetValue(RadioButton.FontFamilyProperty, value as FontFamily);
+                component.SetValue(RadioButton.FontFamilyProperty, value);
             }
         }
 

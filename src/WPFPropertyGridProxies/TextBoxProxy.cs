@@ -9,7 +9,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
 {
 
     /// <summary>
-    /// Acts as a prxoy for a <see cref="System.Windows.Controls.TextBox"/>
+    /// Acts as a proxy for a <see cref="System.Windows.Controls.TextBox"/>
     /// </summary>
     public class TextBoxProxy : WPFControlBindingModelBase, IDisposable
     {
@@ -131,13 +131,11 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             {
                 // Returns null whenever the brush is not a SolidColorBrush, for example a gradient
                 // brush.
-                return component.GetValue(Button.BackgroundProperty) as SolidColorBrush;
+                return component.GetValue(TextBox.BackgroundProperty) as SolidColorBrush;
             }
             set
             {
-                // Button.BackgroundProperty is the same inherited Control property that TextBox
-                // has, so this sets the text box's own background.
-                component.SetValue(Button.BackgroundProperty, value);
+                component.SetValue(TextBox.BackgroundProperty, value);
             }
         }
 
@@ -145,11 +143,11 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         {
             get
             {
-                return component.GetValue(Button.ForegroundProperty) as SolidColorBrush;
+                return component.GetValue(TextBox.ForegroundProperty) as SolidColorBrush;
             }
             set
             {
-                component.SetValue(Button.ForegroundProperty, value);
+                component.SetValue(TextBox.ForegroundProperty, value);
             }
         }
 
@@ -157,11 +155,11 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         {
             get
             {
-                return (FontWeight)component.GetValue(Button.FontWeightProperty);
+                return (FontWeight)component.GetValue(TextBox.FontWeightProperty);
             }
             set
             {
-                component.SetValue(Button.FontWeightProperty, value);
+                component.SetValue(TextBox.FontWeightProperty, value);
             }
         }
 
@@ -200,86 +198,86 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             CaptureComponent(this.component);
         }
         
-        private void CaptureComponent(TextBox button)
+        private void CaptureComponent(TextBox textBox)
         {
             // Each descriptor is obtained for TextBox, so changes made on this instance are
             // reported whichever class owns the property.
             dpdHeight = DependencyPropertyDescriptor.FromProperty(TextBox.HeightProperty, typeof(TextBox));
-            dpdHeight.AddValueChanged(button, OnHeightChanged);
+            dpdHeight.AddValueChanged(textBox, OnHeightChanged);
 
             dpdWidth = DependencyPropertyDescriptor.FromProperty(TextBox.WidthProperty, typeof(TextBox));
-            dpdWidth.AddValueChanged(button, OnWidthChanged);
+            dpdWidth.AddValueChanged(textBox, OnWidthChanged);
 
             dpdText = DependencyPropertyDescriptor.FromProperty(TextBox.TextProperty, typeof(TextBox));
-            dpdText.AddValueChanged(button, OnTextChanged);
+            dpdText.AddValueChanged(textBox, OnTextChanged);
 
             dpdName = DependencyPropertyDescriptor.FromProperty(TextBox.NameProperty, typeof(TextBox));
-            dpdName.AddValueChanged(button, OnNameChanged);
+            dpdName.AddValueChanged(textBox, OnNameChanged);
 
             dpdBackground = DependencyPropertyDescriptor.FromProperty(TextBox.BackgroundProperty, typeof(TextBox));
-            dpdBackground.AddValueChanged(button, OnBackgroundChanged);
+            dpdBackground.AddValueChanged(textBox, OnBackgroundChanged);
 
             dpdForeground = DependencyPropertyDescriptor.FromProperty(Control.ForegroundProperty, typeof(TextBox));
-            dpdForeground.AddValueChanged(button, OnForegroundChanged);
+            dpdForeground.AddValueChanged(textBox, OnForegroundChanged);
 
             dpdFontWeight = DependencyPropertyDescriptor.FromProperty(TextBox.FontWeightProperty, typeof(TextBox));
-            dpdFontWeight.AddValueChanged(button, OnFontWeightChanged);
+            dpdFontWeight.AddValueChanged(textBox, OnFontWeightChanged);
 
             dpdIsReadOnly = DependencyPropertyDescriptor.FromProperty(TextBoxBase.IsReadOnlyProperty, typeof(TextBox));
-            dpdIsReadOnly.AddValueChanged(button, OnIsReadOnlyChanged);
+            dpdIsReadOnly.AddValueChanged(textBox, OnIsReadOnlyChanged);
         }
 
         /// <summary>
         /// Every descriptor is set to null after its handler is removed, so a second call does
         /// nothing.
         /// </summary>
-        private void ReleaseComponent(TextBox button)
+        private void ReleaseComponent(TextBox textBox)
         {
             if (dpdHeight != null)
             {
-                dpdHeight.RemoveValueChanged(button, OnHeightChanged);
+                dpdHeight.RemoveValueChanged(textBox, OnHeightChanged);
                 dpdHeight = null;
             }
 
             if (dpdWidth != null)
             {
-                dpdWidth.RemoveValueChanged(button, OnWidthChanged);
+                dpdWidth.RemoveValueChanged(textBox, OnWidthChanged);
                 dpdWidth = null;
             }
 
             if (dpdText != null)
             {
-                dpdText.RemoveValueChanged(button, OnTextChanged);
+                dpdText.RemoveValueChanged(textBox, OnTextChanged);
                 dpdText = null;
             }
 
             if (dpdName != null)
             {
-                dpdName.RemoveValueChanged(button, OnNameChanged);
+                dpdName.RemoveValueChanged(textBox, OnNameChanged);
                 dpdName = null;
             }
 
             if (dpdBackground != null)
             {
-                dpdBackground.RemoveValueChanged(button, OnBackgroundChanged);
+                dpdBackground.RemoveValueChanged(textBox, OnBackgroundChanged);
                 dpdBackground = null;
             }
 
             if (dpdForeground != null)
             {
-                dpdForeground.RemoveValueChanged(button, OnForegroundChanged);
+                dpdForeground.RemoveValueChanged(textBox, OnForegroundChanged);
                 dpdForeground = null;
             }
 
             if (dpdFontWeight != null)
             {
-                dpdFontWeight.RemoveValueChanged(button, OnFontWeightChanged);
+                dpdFontWeight.RemoveValueChanged(textBox, OnFontWeightChanged);
                 dpdFontWeight = null;
             }
 
             if (dpdIsReadOnly != null)
             {
-                dpdIsReadOnly.RemoveValueChanged(button, OnIsReadOnlyChanged);
+                dpdIsReadOnly.RemoveValueChanged(textBox, OnIsReadOnlyChanged);
                 dpdIsReadOnly = null;
             }
         }

@@ -209,8 +209,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             // Each cell gets a fixed 100 x 20 size in device-independent units.
             FrameworkElementFactory fef = new FrameworkElementFactory(this.SelectedColumnTemplateControlType);
 
-            fef.SetValue(TextBox.WidthProperty, (double)100.0);
-            fef.SetValue(TextBox.HeightProperty, (double)20.0);
+            fef.SetValue(TextBox.WidthProperty, 100.0);
+            fef.SetValue(TextBox.HeightProperty, 20.0);
 
             Binding bind = this.GetGenericBinding();
 
@@ -227,8 +227,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             // properties, so they apply to a TextBlock as well.
             FrameworkElementFactory fef = new FrameworkElementFactory(this.SelectedColumnTemplateControlType);
 
-            fef.SetValue(TextBox.WidthProperty, (double)100.0);
-            fef.SetValue(TextBox.HeightProperty, (double)20.0);
+            fef.SetValue(TextBox.WidthProperty, 100.0);
+            fef.SetValue(TextBox.HeightProperty, 20.0);
 
             Binding bind = this.GetGenericBinding();
 
@@ -308,7 +308,6 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         private void SetDataTemplate(FrameworkElementFactory fef)
         {
             DataTemplate myDataTemplate = new DataTemplate();
-            myDataTemplate.VisualTree = null;
             myDataTemplate.VisualTree = fef;
 
             myDataTemplate.Seal();
@@ -327,17 +326,17 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
         private void OnAddColumn(object obj)
         {
 
-            if ((UIHelper.FindParent<System.Windows.Controls.WpfPropertyGrid.PropertyGrid>(obj as FrameworkElement)) is System.Windows.Controls.WpfPropertyGrid.PropertyGrid pg)
+            if (UIHelper.FindParent<System.Windows.Controls.WpfPropertyGrid.PropertyGrid>(obj as FrameworkElement) is System.Windows.Controls.WpfPropertyGrid.PropertyGrid pg)
             {
-                if ((pg.SelectedObject) is ListViewProxy lvp)
+                if (pg.SelectedObject is ListViewProxy lvp)
                 {
-                    if ((lvp.Component.View) is GridView gv)
+                    if (lvp.Component.View is GridView gv)
                     {
                         GridViewColumn gvc = new GridViewColumn();
                         gvc.Header = "New Column";
 
                         FrameworkElementFactory fef = new FrameworkElementFactory(typeof(TextBox));
-                        fef.SetValue(TextBox.WidthProperty, (double)100.0);
+                        fef.SetValue(TextBox.WidthProperty, 100.0);
 
                         Binding bind = new Binding("Model.Source");
 
@@ -365,8 +364,8 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
                         this.SelectedColumnTemplateControlType = typeof(TextBox);
                         // Yields "TwoWay" and "PropertyChanged", names that GetGenericBinding can
                         // parse back.
-                        this.SelectedColumnTemplateBindingMode = ((BindingMode)bind.Mode).ToString();
-                        this.SelectedColumnTemplateBindingUpdateSourceTrigger = ((UpdateSourceTrigger)bind.UpdateSourceTrigger).ToString();
+                        this.SelectedColumnTemplateBindingMode = bind.Mode.ToString();
+                        this.SelectedColumnTemplateBindingUpdateSourceTrigger = bind.UpdateSourceTrigger.ToString();
 
                         NotifyPropertyChanged(x => SelectedColumnHeader);
 
@@ -388,7 +387,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
             {
                 if (pg.SelectedObject is ListViewProxy lvp)
                 {
-                    if ((lvp.Component.View) is GridView gv)
+                    if (lvp.Component.View is GridView gv)
                     {
                         GridViewColumn gvc = new GridViewColumn();
                         gvc.Header = "Remove";
@@ -401,11 +400,9 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
                         // the cell.
                         Binding bind = new Binding("DataContext.RemoveObservableCollectionItemCommand");
 
-                        var uc = typeof(UserControl);
-
                         bind.RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
                         {
-                            AncestorType = uc
+                            AncestorType = typeof(UserControl)
                         };
 
                         fef.SetBinding(Button.CommandProperty, bind);
@@ -586,13 +583,13 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
                         {
                             DataTemplate dt = SelectedColumn.CellTemplate;
 
-                            if (dt.LoadContent() as FrameworkElement is FrameworkElement fe)
+                            if (dt.LoadContent() is FrameworkElement fe)
                             {
                                 var bind = BindingOperations.GetBinding(fe, ControlBindingExtensions.GetDependencyPropertyFromControl(fe));
 
                                 if (bind != null)
                                 {
-                                    this._SelectedColumnTemplateBindingMode = ((BindingMode)bind.Mode).ToString();
+                                    this._SelectedColumnTemplateBindingMode = bind.Mode.ToString();
                                 }
                             }
                         }
@@ -626,14 +623,14 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
                         {
                             DataTemplate dt = SelectedColumn.CellTemplate;
 
-                            if (dt.LoadContent() as FrameworkElement is FrameworkElement fe)
+                            if (dt.LoadContent() is FrameworkElement fe)
                             {
                                 var dp = ControlBindingExtensions.GetDependencyPropertyFromControl(fe);
                                 var bind = BindingOperations.GetBinding(fe, dp);
 
                                 if (bind != null)
                                 {
-                                    this._SelectedColumnTemplateBindingUpdateSourceTrigger = ((UpdateSourceTrigger)bind.UpdateSourceTrigger).ToString();
+                                    this._SelectedColumnTemplateBindingUpdateSourceTrigger = bind.UpdateSourceTrigger.ToString();
                                 }
                             }
                         }
@@ -683,7 +680,7 @@ namespace WPFFormDesigner.WPFPropertyGridProxies
                         {
                             DataTemplate dt = SelectedColumn.CellTemplate;
 
-                            if (dt.LoadContent() as FrameworkElement is FrameworkElement fe)
+                            if (dt.LoadContent() is FrameworkElement fe)
                             {
                                 var bind = BindingOperations.GetBinding(fe, ControlBindingExtensions.GetDependencyPropertyFromControl(fe));
 

@@ -13,10 +13,9 @@ namespace WPFFormDesigner.CommonUtils
         {
             if (t.IsEnum)
             {
-                var fonts = Enum.GetNames(t);
-                Array.Sort(fonts);
-                List<string> collection = new List<string>(fonts);
-                return collection;
+                var names = Enum.GetNames(t);
+                Array.Sort(names);
+                return new List<string>(names);
             }
             throw new ArgumentException("Must be an enum", "t");
         }

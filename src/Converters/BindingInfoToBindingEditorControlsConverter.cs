@@ -72,7 +72,7 @@ namespace WPFFormDesigner.Converters
                 return null;
             }
             //Now get the associated dependency property from the proxy element.
-            DependencyProperty dependencyProperty = ControlBindingExtensions.GetDependencyPropertyFromControl((FrameworkElement)proxyComp);
+            DependencyProperty dependencyProperty = ControlBindingExtensions.GetDependencyPropertyFromControl(proxyComp);
 
             // For listboxes we may use the property name to find the correct dependency property in the actual element type
             // The SelectedItem is handled within the for-loop in multibinding mode
@@ -84,7 +84,7 @@ namespace WPFFormDesigner.Converters
             {
                 // call more general routine with the FrameWorkElement as type definition
                 // this is need by DependencyPropertyDescripter in this dynamic discovery of the DependencyProperty
-                dependencyProperty = ControlBindingExtensions.GetDependencyPropertyFromName(propertyItemValue.ParentProperty.DisplayName, ((FrameworkElement)proxyComp).GetType());
+                dependencyProperty = ControlBindingExtensions.GetDependencyPropertyFromName(propertyItemValue.ParentProperty.DisplayName, proxyComp.GetType());
             }
 
             // Without a dependency property there is no binding to read, and the editor controls

@@ -38,12 +38,12 @@ namespace WPFFormDesigner.WPFControlUtils
             base.OnPreviewMouseDown(e);
             // Recorded on any button press; the drag itself starts only on a later move with the
             // left button held.
-            this.dragStartPoint = new Point?(e.GetPosition(this));
+            this.dragStartPoint = e.GetPosition(this);
         }
 
         private void StartDrag(MouseEventArgs e)
         {
-            UIElement dragScope = e.Source as Control ?? e.Source as FrameworkElement;
+            UIElement dragScope = e.Source as FrameworkElement;
 
             if (dragScope != null)
             {
@@ -51,7 +51,7 @@ namespace WPFFormDesigner.WPFControlUtils
                 DataObject data = new DataObject("SourceControl", this.Content);
 
                 // DoDragDrop blocks until the drop completes or is cancelled.
-                DragDropEffects de = System.Windows.DragDrop.DoDragDrop(dragScope, data, DragDropEffects.Move);
+                System.Windows.DragDrop.DoDragDrop(dragScope, data, DragDropEffects.Move);
                 e.Handled = true;
             }
         }

@@ -108,9 +108,7 @@ namespace WPFFormDesigner.XamlSerializer
 
             System.Windows.Markup.XamlWriter.Save(control, xs);
 
-            string ret = sb.ToString();
-
-            return ret;
+            return sb.ToString();
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace WPFFormDesigner.Resources.DataTemplates
                 return;
 
             //Get the parent properyGrid
-            PropertyGrid pg = UIHelper.FindLogicalParent<PropertyGrid>(sender as Button);
+            PropertyGrid pg = UIHelper.FindLogicalParent<PropertyGrid>(btn);
             if (pg == null)
                 return;
 
@@ -55,17 +55,17 @@ namespace WPFFormDesigner.Resources.DataTemplates
             // The checks are not exclusive, so if a selected object matched several proxy types
             // the last match would win. Each check is a cast, so at most one is normally non-null.
             if (tbxProxy != null)
-                element = tbxProxy.Component as FrameworkElement;
+                element = tbxProxy.Component;
             if (chkProxy != null)
-                element = chkProxy.Component as FrameworkElement;
+                element = chkProxy.Component;
             if(dtpProxy != null)
-                element = dtpProxy.Component as FrameworkElement;
+                element = dtpProxy.Component;
             if (cmbProxy != null)
-                element = cmbProxy.Component as FrameworkElement;
+                element = cmbProxy.Component;
             if (lvProxy != null)
-                element = lvProxy.Component as FrameworkElement;
+                element = lvProxy.Component;
             if (btnProxy != null)
-                element = btnProxy.Component as FrameworkElement;
+                element = btnProxy.Component;
 
             if (element == null)
                 return;
@@ -97,7 +97,7 @@ namespace WPFFormDesigner.Resources.DataTemplates
             // so a missing field leaves the property unbound.
             if (txt != null && cmbMode != null && cmbUpdate != null)
             {
-                //Paath value
+                //Path value
                 string PathValue = txt.Text;
                 //Mode value
                 string ModeValue = cmbMode.SelectedValue as string ?? BindingMode.Default.ToString();

@@ -12,7 +12,7 @@ namespace WPFFormDesigner.WPFControlUtils.DragDrop
         /// DataObject will not be found.
         /// </summary>
         private static DataFormat SupportedFormat = DataFormats.GetDataFormat("FluidKit");
-        private UIElement w;
+        private UIElement _SourceUI;
         private XAMLSerializer _XamlSerializer = new XAMLSerializer();
 
         public DefaultDragSourceAdvisor()
@@ -31,8 +31,8 @@ namespace WPFFormDesigner.WPFControlUtils.DragDrop
 
         public UIElement SourceUI
         {
-            get { return w; }
-            set { w = value; }
+            get { return _SourceUI; }
+            set { _SourceUI = value; }
         }
 
         /// <summary>
